@@ -111,7 +111,7 @@ public class IceCarUi : MonoBehaviour
 		// that moment.
 		TweenSettingsExtensions.SetEase(buttonFinish.transform.DOLocalMoveX(60f, 0.5f), Ease.InBack).OnComplete(delegate
 		{
-			if (IceCarController.Instance.m_curState == IceCarState.step0)
+			if (IceCarController.Instance.m_curState == IceCarState.step1IceCream)
 			{
 				BeHappy();
 				IceCarController.Instance.view.GoToNextStep(0);

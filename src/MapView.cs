@@ -122,9 +122,9 @@ public class MapView : MonoBehaviour
 
         AudioManager.Instance.PlaySoundEffect("VO/pre4_map/function select");
 
-        // A nonzero rateUsOk stops the prompt for good. Otherwise a rateUs count of 6 or more
-        // shows it and resets the count to 0.
-        int rateUsed = PlayerPrefs.GetInt("rateUsOk", 0);
+        // Once the player has rated (UnlockManager.GetRateused) the prompt stops for good.
+        // Otherwise a rateUs count of 6 or more shows it and resets the count to 0.
+        int rateUsed = UnlockManager.instance.GetRateused() ? 1 : 0;
 
         if (rateUsed == 0)
         {

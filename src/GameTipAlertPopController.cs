@@ -1,0 +1,35 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Tip popup (prefab "GameTipAlertPop"). Closing it runs the action given to Show.
+/// </summary>
+public class GameTipAlertPopController : MonoBehaviour
+{
+    public string message;
+    Action m_onClosed;
+
+    public static GameTipAlertPopController CreateAlert()
+    {
+        GameTipAlertPopController alert = Instantiate(Resources.Load<GameTipAlertPopController>("GameTipAlertPop"));
+        alert.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        alert.transform.localScale = Vector3.one;
+        alert.transform.localPosition = Vector3.zero;
+        return alert;
+    }
+
+    public void Show(string message, Action onClosed)
+    {
+        this.message = message;
+        m_onClosed = onClosed;
+    }
+
+    public void OnClickClose()
+    {
+        Action onClosed = m_onClosed;
+        m_onClosed = null;
+        Destroy(gameObject);
+        if (onClosed != null)
+            onClosed();
+    }
+}
