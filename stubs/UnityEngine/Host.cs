@@ -85,6 +85,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Like leaving play mode: the live behaviours get OnDisable and OnDestroy first (errors there are dropped).
+            foreach (MonoBehaviour b in Engine.behaviours.ToArray())
+                try { if (b) { Engine.Sleep(b, true); if (b.awoken) b.Call("OnDestroy"); } } catch (System.Exception) { }
             foreach (GameObject g in Engine.objects)
             {
                 g.destroyed = true;
@@ -104,6 +107,8 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Application.Reset();
             Input.Reset();
+            AudioListener.volume = 1;
+            Physics2D.queriesHitTriggers = true;
             AndroidJavaObject.ClearStatics();
             DG.Tweening.TweenRunner.Clear();
             global::PluginManager.ResetInstance();
