@@ -13,11 +13,7 @@ public class BackMapAlertPopController : MonoBehaviour
 
     public static BackMapAlertPopController CreateAlert()
     {
-        BackMapAlertPopController alert = Instantiate(Resources.Load<BackMapAlertPopController>("BackMapAlertPop"));
-        alert.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        alert.transform.localScale = Vector3.one;
-        alert.transform.localPosition = Vector3.zero;
-        return alert;
+        return PopUp.Open<BackMapAlertPopController>("BackMapAlertPop");
     }
 
     public void OnChangeWord(bool toMap)

@@ -13,11 +13,7 @@ public class ConfirmPopUpController : MonoBehaviour
 
     public static ConfirmPopUpController CreateAlert()
     {
-        ConfirmPopUpController alert = Instantiate(Resources.Load<ConfirmPopUpController>("ConfirmPopUp"));
-        alert.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        alert.transform.localScale = Vector3.one;
-        alert.transform.localPosition = Vector3.zero;
-        return alert;
+        return PopUp.Open<ConfirmPopUpController>("ConfirmPopUp");
     }
 
     void Awake()

@@ -83,10 +83,7 @@ public abstract class GamePageManager : MonoBehaviour
             onUnlocked();
             return;
         }
-        IapPopUp popup = Instantiate(Resources.Load<IapPopUp>("MiniIapPopup"));
-        popup.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        popup.transform.localScale = Vector3.one;
-        popup.transform.localPosition = Vector3.zero;
+        IapPopUp popup = PopUp.Open<IapPopUp>("MiniIapPopup");
         popup.shopType = IapPopUp.IapShopType.Full_Level;
         popup.SetVideoUnlockCallback(id, () =>
         {

@@ -11,11 +11,7 @@ public class GameTipAlertPopController : MonoBehaviour
 
     public static GameTipAlertPopController CreateAlert()
     {
-        GameTipAlertPopController alert = Instantiate(Resources.Load<GameTipAlertPopController>("GameTipAlertPop"));
-        alert.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        alert.transform.localScale = Vector3.one;
-        alert.transform.localPosition = Vector3.zero;
-        return alert;
+        return PopUp.Open<GameTipAlertPopController>("GameTipAlertPop");
     }
 
     public void Show(string message, Action onClosed)
