@@ -36,22 +36,22 @@ public class BodyPart : MonoBehaviour
     {
         BodyPart bp = null;
         // The saved baby matching curBabyId is the source. It is skipped when it is this part's
-        // own parent, so a part never copies from itself.
+        // own parent, so a part never copies from itself. Saved babies are kept inactive, hence (true).
         if (GameManager.Instance.curBabyId == 1 && GameManager.Instance.savedBoy1 != null && GameManager.Instance.savedBoy1 != transform.parent.gameObject)
         {
-            bp = GameManager.Instance.savedBoy1.GetComponentInChildren<BodyPart>();
+            bp = GameManager.Instance.savedBoy1.GetComponentInChildren<BodyPart>(true);
         }
         if (GameManager.Instance.curBabyId == 3 && GameManager.Instance.savedBoy2 != null && GameManager.Instance.savedBoy2 != transform.parent.gameObject)
         {
-            bp = GameManager.Instance.savedBoy2.GetComponentInChildren<BodyPart>();
+            bp = GameManager.Instance.savedBoy2.GetComponentInChildren<BodyPart>(true);
         }
         if (GameManager.Instance.curBabyId == 2 && GameManager.Instance.savedGirl1 != null && GameManager.Instance.savedGirl1 != transform.parent.gameObject)
         {
-            bp = GameManager.Instance.savedGirl1.GetComponentInChildren<BodyPart>();
+            bp = GameManager.Instance.savedGirl1.GetComponentInChildren<BodyPart>(true);
         }
         if (GameManager.Instance.curBabyId == 4 && GameManager.Instance.savedGirl2 != null && GameManager.Instance.savedGirl2 != transform.parent.gameObject)
         {
-            bp = GameManager.Instance.savedGirl2.GetComponentInChildren<BodyPart>();
+            bp = GameManager.Instance.savedGirl2.GetComponentInChildren<BodyPart>(true);
         }
         // Copying happens only when isChangeCloth is set. Otherwise the part keeps the look it was
         // built with.

@@ -43,7 +43,13 @@ namespace DG.Tweening
         internal virtual void Startup() { }
         internal abstract float Run(float dt);
         internal abstract void End();
-        internal void Finish() { complete = true; onComplete?.Invoke(); }
+        // Safe mode (DOTween's default): an error inside the callback is logged, not thrown.
+        internal void Finish()
+        {
+            complete = true;
+            try { onComplete?.Invoke(); }
+            catch (Exception e) { UnityEngine.Debug.LogWarning("An error inside a tween callback was taken care of: " + e.Message); }
+        }
     }
 
     public class Tweener : Tween

@@ -1,0 +1,150 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Issue 7, mini game 2: DressUp.
+public class DressUpTests
+{
+    [Fact]
+    public void SceneLockHoldsUntilVideoWatched()
+    {
+        Scenes.Reset();
+        DressUpController c = Scenes.OpenDressUp(1, locked: true);
+        Assert.Equal("dailycare1.0_core_baby_dressup", ModuleManager.Instance.currentModule);
+        IapPopUp popup = Object.FindObjectOfType<IapPopUp>();
+        Assert.Equal(IapPopUp.IapShopType.Full_Level, popup.shopType);
+        popup.OnClickVideo();
+        popup.OnClickBuy();
+        Host.Run(2f);
+        Assert.True(popup);
+        Assert.Null(Object.FindObjectOfType<GameTipAlertPopController>());
+        Assert.Equal(-300, c.ui.uiBar.anchoredPosition.y);
+        PluginManager.Instance.VideoWatched("Dressup");
+        Scenes.Frames();
+        Assert.False(popup);
+        Assert.Equal(1, PlayerPrefs.GetInt("Dressup", 0));
+        Assert.NotNull(Object.FindObjectOfType<GameTipAlertPopController>());
+        Assert.NotNull(GameObject.Find("Toy/lockImg"));
+    }
+
+    [Fact]
+    public void FiveItemsShowFinishWhichSavesAndOpensMap()
+    {
+        Scenes.Reset();
+        DressUpController c = Scenes.OpenDressUp(1, locked: true);
+        DressUpUi ui = c.ui;
+        Assert.NotNull(GameObject.Find("Toy/lockImg"));
+        PluginManager.Instance.PurchaseDelivered(UnlockManager.all_level, false);
+        Scenes.Frames();
+        Assert.Null(GameObject.Find("Toy/lockImg"));
+        Scenes.DuCloseTip();
+        Assert.Equal(-50, ui.uiBar.anchoredPosition.y, 2);
+        Assert.True(ui.boyHat.activeSelf && !ui.girlHat.activeSelf);
+        BodyPart baby = Scenes.DressedBaby();
+        Scenes.DuDress("BoyHat", 2);
+        Assert.Equal("DressUp/BoyHat/hat_2.png", baby.hat.sprite.texture.name);
+        Assert.True(baby.hat.gameObject.activeSelf && !baby.hair.activeSelf);
+        Assert.True(c.view.hatParticle.isPlaying);
+        Scenes.DuDress("BoyCloth", 1);
+        Scenes.DuDress("BoyMask", 3);
+        Scenes.DuDress("SwimRing", 1);
+        RectTransform finish = (RectTransform)ui.buttonFinish.transform;
+        Assert.Equal(60, finish.anchoredPosition.x);
+        Scenes.DuDress("Toy", 2);
+        Host.Run(1f);
+        Assert.Equal(-60, finish.anchoredPosition.x, 2);
+        Assert.True(ui.buttonFinish.enabled && ui.doneArrow.activeSelf);
+        Assert.Equal(150, ui.kd.anchoredPosition.x, 2);
+        Assert.Equal("DressUp/BoyCloth/leg_r_1.png", baby.legR.sprite.texture.name);
+        Assert.Equal("DressUp/BoyGlasses/glasses3.png", baby.mask.sprite.texture.name);
+        Assert.Equal("DressUp/SwimRing/swinring_1.png", baby.swimRing.sprite.texture.name);
+        Assert.Equal("DressUp/Toys/toy_2.png", baby.toy.sprite.texture.name);
+        Assert.False(baby.whiteHip.activeSelf);
+        ui.buttonFinish.OnPointerClick(new PointerEventData());
+        Host.Run(2f);
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Assert.Equal(2, PlayerPrefs.GetInt("lvCompelete", 0));
+        Assert.Equal(1, PlayerPrefs.GetInt("rateUs", 0));
+        GameObject saved = GameManager.Instance.savedBoy1;
+        Assert.True(saved && !saved.activeSelf);
+        Assert.Equal("DressUp/Toys/toy_2.png", saved.GetComponentInChildren<BodyPart>(true).toy.sprite.texture.name);
+    }
+
+    // Each baby: its prefab, its categories, its hat file, its save slot, and a later scene's BodyPart copying from that slot.
+    [Theory]
+    [InlineData(1, "BoyHat", "DressUp/BoyHat/hat_1.png", "savedBoy1")]
+    [InlineData(2, "GirlHat", "DressUp/GirlHat/hat1.png", "savedGirl1")]
+    [InlineData(3, "BoyHat", "DressUp/BoyHat/hat_1.png", "savedBoy2")]
+    [InlineData(4, "GirlHat", "DressUp/GirlHat/hat1.png", "savedGirl2")]
+    public void EachBabyKeepsItsOutfitInItsSlot(int id, string hat, string url, string slot)
+    {
+        Scenes.Reset();
+        DressUpController c = Scenes.OpenDressUp(id);
+        Scenes.DuCloseTip();
+        BodyPart baby = Scenes.DressedBaby();
+        Assert.Equal(Scenes.DuBabies[id] + "_stand(Clone)", baby.transform.parent.name);
+        bool boy = hat == "BoyHat";
+        Assert.True(c.ui.boyCloth.activeSelf == boy && c.ui.boyMask.activeSelf == boy && c.ui.girlCloth.activeSelf != boy);
+        Scenes.DuDress(hat, 1);
+        Assert.Equal(url, baby.hat.sprite.texture.name);
+        Assert.All(new[] { baby.hair, baby.whair1, baby.whair2, baby.wbow }.Where(h => h != null), h => Assert.False(h.activeSelf));
+        c.ui.buttonFinish.onClick.Invoke();
+        Host.Run(2f);
+        GameManager g = GameManager.Instance;
+        foreach (string s in new[] { "savedBoy1", "savedBoy2", "savedGirl1", "savedGirl2" })
+            Assert.Equal(s == slot, (GameObject)typeof(GameManager).GetField(s).GetValue(g) != null);
+        GameObject prefab = Resources.Load<GameObject>(Scenes.DuBabies[id] + "_stand");
+        BodyPart plain = Object.Instantiate(prefab).GetComponentInChildren<BodyPart>();
+        Scenes.Frames();
+        g.isChangeCloth = true;
+        BodyPart later = Object.Instantiate(prefab).GetComponentInChildren<BodyPart>();
+        Scenes.Frames();
+        Assert.Null(plain.hat.sprite);
+        Assert.Equal(url, later.hat.sprite.texture.name);
+        Assert.True(later.hat.gameObject.activeSelf);
+        Assert.All(new[] { later.hair, later.whair1, later.whair2, later.wbow }.Where(h => h != null), h => Assert.False(h.activeSelf));
+    }
+
+    [Fact]
+    public void ResetClearsItemsAndCancelsIconInFlight()
+    {
+        Scenes.Reset();
+        Scenes.OpenDressUp(3);
+        Scenes.DuCloseTip();
+        BodyPart baby = Scenes.DressedBaby();
+        Scenes.DuDress("BoyHat", 1);
+        Scenes.DuDress("BoyCloth", 2);
+        Scenes.DuClick("BoyClothIcons/Reset");
+        Assert.True(baby.whiteHip.activeSelf && baby.jhip);
+        Assert.All(new[] { baby.body, baby.armL, baby.armR, baby.hip, baby.legL, baby.legR }, r => Assert.Null(r.sprite));
+        Scenes.DuClick("BoyHat");
+        Host.Run(1f);
+        Scenes.DuClick("BoyHat_3");
+        Scenes.DuClick("BoyHatIcons/Reset");
+        Host.Run(1f);
+        Assert.Null(baby.hat.sprite);
+        Assert.True(baby.hair.activeSelf && baby.jhair);
+    }
+
+    [Fact]
+    public void LockedItemOpensShopUntilContentBought()
+    {
+        Scenes.Reset();
+        Resources.Load<IapPopUp>("IapPopUp");
+        Scenes.OpenDressUp(2);
+        Scenes.DuCloseTip();
+        BodyPart baby = Scenes.DressedBaby();
+        Scenes.DuDress("SwimRing", 3);
+        Assert.Null(baby.swimRing.sprite);
+        Assert.NotNull(Object.FindObjectOfType<IapPopUp>());
+        PluginManager.Instance.PurchaseDelivered(UnlockManager.all_content, false);
+        Scenes.Frames();
+        Assert.Null(Object.FindObjectOfType<IapPopUp>());
+        Assert.Null(GameObject.Find("SwimRing_3/lockImg"));
+        Scenes.DuClick("SwimRing_3");
+        Host.Run(1f);
+        Assert.Equal("DressUp/SwimRing/swinring_3.png", baby.swimRing.sprite.texture.name);
+    }
+}
