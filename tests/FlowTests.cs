@@ -7,258 +7,212 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Scenes;
 
 // Issue 6: launch, home page, story, babies, map, shop and unlocks.
 public class FlowTests
 {
     static string Active => SceneManager.GetActiveScene().name;
     static string Module => ModuleManager.Instance.currentModule;
+    static UnlockManager U => UnlockManager.instance;
+    static GameManager G => GameManager.Instance;
 
-    static Func<int> CountLoads(string scene)
+    static Func<int> Loads(string scene)
     {
         int n = 0;
         SceneManager.sceneLoaded += (s, m) => n += s.name == scene ? 1 : 0;
         return () => n;
     }
 
-    [Fact]
-    public void LaunchEntersStudioThenOpensHome()
-    {
-        Scenes.Reset();
-        try
-        {
-            PlayerPrefs.SetInt("audio", 0);
-            AudioListener.volume = 1;
-            Scenes.Launcher();
-            Host.Run(0.98f);
-            Assert.Null(Module);
-            Host.Run(0.05f);
-            Assert.Equal("dailycare1.0_studio", Module);
-            Assert.Equal(0, AudioListener.volume);
-            Host.Run(3.9f);
-            Assert.NotEqual("HomePage", Active);
-            Host.Run(0.2f);
-            Assert.Equal("HomePage", Active);
-        }
-        finally { Scenes.DefaultIds(); }
-    }
-
     [Theory]
     [InlineData(0, "ios_")]
     [InlineData(32, "gp_")]
     [InlineData(7, "amazon_")]
-    public void LaunchPicksTheStoreIds(int platformCode, string store)
+    public void LaunchSetsStoreIds_EntersStudio_OpensHome(int platformCode, string store)
     {
-        Scenes.Reset();
-        try
+        Reset();
+        if (platformCode > 0)
         {
-            if (platformCode > 0)
-            {
-                Host.platform = RuntimePlatform.Android;
-                new AndroidJavaClass("IapManager").SetStatic("platformCode", platformCode);
-            }
-            Scenes.Launcher();
-            Scenes.Frames();
-            Assert.Equal(new[] { "full_version", "all_content", "all_level", "no_ads", "all_babies" }.Select(s => store + s),
-                new[] { UnlockManager.full_version, UnlockManager.all_content, UnlockManager.all_level, UnlockManager.no_ads, UnlockManager.all_caracter });
+            Host.platform = RuntimePlatform.Android;
+            new AndroidJavaClass("IapManager").SetStatic("platformCode", platformCode);
         }
-        finally { Scenes.DefaultIds(); }
+        PlayerPrefs.SetInt("audio", 0);
+        Launcher();
+        Frames();
+        Assert.Equal(new[] { "full_version", "all_content", "all_level", "no_ads", "all_babies" }.Select(s => store + s),
+            new[] { UnlockManager.full_version, UnlockManager.all_content, UnlockManager.all_level, UnlockManager.no_ads, UnlockManager.all_caracter });
+        Host.Run(0.97f);
+        Assert.Null(Module);
+        Host.Run(0.05f);
+        Assert.Equal("dailycare1.0_studio", Module);
+        Assert.Equal(0, AudioListener.volume);
+        Host.Run(3.9f);
+        Assert.NotEqual("HomePage", Active);
+        Host.Run(0.2f);
+        Assert.Equal("HomePage", Active);
     }
 
     [Fact]
-    public void HomeShowsLogoAndCrab_PlayLoadsStoryOnce()
+    public void HomeShowsLogoAndCrab_LogoSquashes_PlayLoadsStoryOnce()
     {
-        Scenes.Reset();
-        Func<int> stories = CountLoads("StoryPage");
-        HomePageViewController v = Scenes.Open("HomePage", Scenes.Home).viewController;
+        Reset();
+        Func<int> stories = Loads("StoryPage");
+        HomePageViewController v = Open("HomePage", Home).viewController;
         Assert.Equal("dailycare1.0_home", Module);
         Assert.Null(v.logo.GetComponent<Collider2D>());
-        Host.Run(1.1f);
-        Assert.Equal(v.logoShowPos, v.logo.transform.localPosition);
+        Host.Run(1.1f); Assert.Equal(v.logoShowPos, v.logo.transform.localPosition);
         Assert.Equal(v.crabShowPos, v.crab.localPosition);
-        Assert.NotNull(v.logo.GetComponent<Collider2D>());
+        Assert.True(v.crab.GetComponent<Collider2D>());
+        Tap(v.logo.gameObject);
+        Collider2D logo = v.logo.GetComponent<Collider2D>();
+        Assert.False(logo.enabled);
+        Assert.True(v.logo.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Host.Run(0.1f); Assert.True(v.logo.transform.localScale.x > v.logo.transform.localScale.y);
+        Host.Run(0.5f); Assert.True(logo.enabled);
         Vector3 play = v.crab.position + new Vector3(0, 2.2f, 0);
-        Scenes.Tap(play);
-        Host.Run(0.2f);
-        Scenes.Tap(play);
-        Host.Run(0.2f);
-        Assert.True(Loading.current == null);
-        Host.Run(0.2f);
-        Assert.True(Loading.current != null);
-        Host.Run(2);
-        Assert.Equal("StoryPage", Active);
+        Tap(play);
+        Host.Run(0.2f); Tap(play);
+        Host.Run(0.2f); Assert.True(Loading.current == null);
+        Host.Run(0.2f); Assert.True(Loading.current != null);
+        Host.Run(2); Assert.Equal("StoryPage", Active);
         Assert.Equal(1, stories());
     }
 
     [Fact]
-    public void LogoTapSquashesIt()
+    public void HomeSoundShopPrivacy_EscapeAsksOnceAndQuits()
     {
-        Scenes.Reset();
-        SpriteRenderer logo = Scenes.Open("HomePage", Scenes.Home).viewController.logo;
-        Host.Run(1.1f);
-        Scenes.Tap(logo.gameObject);
-        Assert.False(logo.GetComponent<Collider2D>().enabled);
-        Assert.True(logo.GetComponentInChildren<ParticleSystem>().isPlaying);
-        Host.Run(0.1f);
-        Assert.True(logo.transform.localScale.x > logo.transform.localScale.y);
-        Host.Run(0.5f);
-        Assert.True(logo.GetComponent<Collider2D>().enabled);
-    }
-
-    [Fact]
-    public void HomeSoundShopAndPrivacy()
-    {
-        Scenes.Reset();
-        AudioListener.volume = 1;
-        Scenes.Prefab<IapPopUp>("IapPopUp");
-        HomePageUIController u = Scenes.Open("HomePage", Scenes.Home).uiController;
+        Reset();
+        Prefab<IapPopUp>("IapPopUp");
+        HomePageUIController u = Open("HomePage", Home).uiController;
         u.btnSound.GetComponent<Toggle>().OnPointerClick(new PointerEventData());
         Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
         Assert.Equal(0, AudioListener.volume);
-        Scenes.Click(u.btnShop);
+        Click(u.btnShop);
         Assert.NotNull(Scenes.Canvas.GetComponentInChildren<IapPopUp>());
-        Assert.Contains("OpenURL https://www.game-studio.example/privacy/", Scenes.Output(() => Scenes.Click(u.btnPrivacy)));
-    }
-
-    [Fact]
-    public void EscapeAsksOnce_YesQuits()
-    {
-        Scenes.Reset();
-        Scenes.Open("HomePage", Scenes.Home);
-        Host.Key(KeyCode.Escape);
-        Scenes.Frames();
-        Host.Key(KeyCode.Escape);
-        Scenes.Frames();
+        Assert.Contains("OpenURL https://www.game-studio.example/privacy/", Output(() => Click(u.btnPrivacy)));
+        Host.Key(KeyCode.Escape); Frames();
+        Host.Key(KeyCode.Escape); Frames();
         Assert.Single(UnityEngine.Object.FindObjectsOfType<ConfirmPopUpController>());
-        Assert.Contains("Quit", Scenes.Output(ConfirmPopUpController.instance.OnClickYes));
+        Assert.Contains("Quit", Output(ConfirmPopUpController.instance.OnClickYes));
     }
 
     [Fact]
     public void PlayButtonControllerLoadsItsScene()
     {
-        Scenes.Reset();
-        RectTransform b = Scenes.Btn("PlayButton", null);
+        Reset();
+        RectTransform b = Btn("PlayButton");
         b.gameObject.AddComponent<UITouchScale>();
         HomePagePlayButtonController p = b.gameObject.AddComponent<HomePagePlayButtonController>();
-        Scenes.Add<DOTweenAnimation>("ButtonPlay", b);
-        p.playParticle = Scenes.Add<ParticleSystem>("Particle", b);
-        Scenes.Frames();
+        Add<DOTweenAnimation>("ButtonPlay", b);
+        p.playParticle = Add<ParticleSystem>("Particle", b);
+        Frames();
         p.OnPointerClick(new PointerEventData());
         Assert.False(b.GetComponent<Button>().interactable);
         Assert.True(p.playParticle.isPlaying);
-        Host.Run(1.5f);
-        Assert.NotEqual("Comic1Page", Active);
-        Host.Run(0.2f);
-        Assert.Equal("Comic1Page", Active);
+        Host.Run(1.5f); Assert.NotEqual("Comic1Page", Active);
+        Host.Run(0.2f); Assert.Equal("Comic1Page", Active);
     }
 
     [Fact]
     public void StoryShowsSecondPanelThenBabies()
     {
-        Scenes.Reset();
-        StoryPageManager s = Scenes.Open("StoryPage", Scenes.Story);
-        Host.Run(0.9f);
-        Assert.True(s.story1Trans.gameObject.activeSelf);
-        Host.Run(0.2f);
-        Assert.False(s.story1Trans.gameObject.activeSelf);
+        Reset();
+        StoryPageManager s = Open("StoryPage", Story);
+        Host.Run(0.9f); Assert.True(s.story1Trans.gameObject.activeSelf);
+        Host.Run(0.2f); Assert.False(s.story1Trans.gameObject.activeSelf);
         Assert.True(s.story2Trans.gameObject.activeSelf);
-        Host.Run(0.6f);
-        Assert.Equal("Babies", Active);
+        Host.Run(0.6f); Assert.Equal("Babies", Active);
     }
 
     [Fact]
     public void SkipLoadsBabiesOnce()
     {
-        Scenes.Reset();
-        Scenes.Prefab<Loading>("Loading").delay = 1;
-        Func<int> babies = CountLoads("Babies");
-        StoryPageManager s = Scenes.Open("StoryPage", Scenes.Story);
-        Scenes.Click(s.skipBtn);
+        Reset();
+        Prefab<Loading>("Loading").delay = 1;
+        Func<int> babies = Loads("Babies");
+        StoryPageManager s = Open("StoryPage", Story);
+        Click(s.skipBtn);
         Assert.True(Loading.current == null);
         Host.Run(1.1f);
-        Scenes.Click(s.skipBtn);
+        Click(s.skipBtn);
         Assert.True(Loading.current != null);
-        Host.Run(3);
-        Assert.Equal("Babies", Active);
+        Host.Run(3); Assert.Equal("Babies", Active);
         Assert.Equal(1, babies());
     }
 
     [Fact]
     public void BabySelectedThenConfirmedOpensMap()
     {
-        Scenes.Reset();
-        BabiesController c = Scenes.Open("Babies", Scenes.Babies);
+        Reset();
+        BabiesController c = Open("Babies", Babies);
         Assert.True(c.lock1.activeSelf && c.lock2.activeSelf && c.lock3.activeSelf);
         GameObject white = c.view.babyList[2];
-        Scenes.Tap(white);
+        Tap(white);
         Assert.Equal(new[] { "select_unhappy", "select_unhappy", "select_happy", "select_unhappy" },
             c.view.babyList.Select(b => b.GetComponent<Animator>().playingState));
-        Assert.Equal(0, GameManager.Instance.curBabyId);
-        Scenes.Tap(white);
-        Assert.Equal(3, GameManager.Instance.curBabyId);
-        Host.Run(0.1f);
-        Assert.Equal("Map", Active);
+        Assert.Equal(0, G.curBabyId);
+        Tap(white);
+        Assert.Equal(3, G.curBabyId);
+        Host.Run(0.1f); Assert.Equal("Map", Active);
     }
 
     [Fact]
-    public void LockedBabyAsksForVideo()
+    public void LockedBabiesOpenOnlyByVideoOrDeliveredPurchase()
     {
-        Scenes.Reset();
-        Scenes.Prefab<IapPopUp>("MiniIapPopup");
-        BabiesController c = Scenes.Open("Babies", Scenes.Babies);
-        GameObject black = c.view.babyList[0];
-        Scenes.Tap(black);
+        Reset();
+        Prefab<IapPopUp>("MiniIapPopup");
+        BabiesController c = Open("Babies", Babies);
+        Tap(c.view.babyList[0]);
         IapPopUp pop = Scenes.Canvas.GetComponentInChildren<IapPopUp>();
         Assert.Equal(IapPopUp.IapShopType.Full_Caracters, pop.shopType);
         pop.OnClickVideo();
-        Scenes.Frames();
-        Assert.True(c.lock1.activeSelf);
-        Assert.False(UnlockManager.instance.GetCaracterUnlockStatus(Scenes.babies[0]));
-        Assert.Equal("select_breath", black.GetComponent<Animator>().playingState);
-        PluginManager.Instance.VideoWatched(Scenes.babies[0]);
+        pop.OnClickBuy();
+        Frames(); Assert.True(c.lock1.activeSelf);
+        Assert.False(U.GetCaracterUnlockStatus(babies[0]) || U.GetUnlockAllCaracters());
+        Assert.Equal("select_breath", c.view.babyList[0].GetComponent<Animator>().playingState);
+        PluginManager.Instance.VideoWatched(babies[0]);
         Assert.False(c.lock1.activeSelf);
-        Assert.True(UnlockManager.instance.GetCaracterUnlockStatus(Scenes.babies[0]));
+        Assert.True(U.GetCaracterUnlockStatus(babies[0]));
+        Assert.True(c.lock2.activeSelf);
+        Tap(c.view.babyList[1]);
+        PluginManager.Instance.PurchaseDelivered(UnlockManager.all_caracter, false);
+        Assert.True(U.GetUnlockAllCaracters());
+        Assert.False(c.lock2.activeSelf || c.lock3.activeSelf);
     }
 
     [Fact]
     public void BabiesMenuMusicAndHome()
     {
-        Scenes.Reset();
-        AudioListener.volume = 1;
-        BabiesUi u = Scenes.Open("Babies", Scenes.Babies).ui;
-        Scenes.Click(u.btnMenu);
+        Reset();
+        BabiesUi u = Open("Babies", Babies).ui;
+        Click(u.btnMenu);
         Host.Run(1.1f);
-        Scenes.Click(u.btnMusic);
-        Host.Run(0.6f);
-        Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
+        Click(u.btnMusic);
+        Host.Run(0.6f); Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
         Assert.Equal(0, AudioListener.volume);
         Assert.True(u.btnMusicOff.gameObject.activeSelf && !u.btnMusic.gameObject.activeSelf);
-        Scenes.Click(u.btnHome);
+        Click(u.btnHome);
         Host.Run(0.6f);
         Scenes.Canvas.GetComponentInChildren<BackMapAlertPopController>().OnClickYes();
-        Host.Run(0.1f);
-        Assert.Equal("HomePage", Active);
+        Host.Run(0.1f); Assert.Equal("HomePage", Active);
     }
 
     [Fact]
     public void MapFirstVisitPansThenDressUp()
     {
-        Scenes.Reset();
-        MapView v = Scenes.Open("Map", Scenes.Map).view;
+        Reset();
+        MapView v = Open("Map", Map).view;
         Assert.Equal("dailycare1.0_map", Module);
         Assert.False(v.lvTransList[1].GetComponent<Collider2D>().enabled);
-        Host.Run(1.1f);
-        Assert.Equal(v.moveEndPos, v.moveTarget.localPosition);
-        Assert.Equal(0, GameManager.Instance.sLv);
+        Host.Run(1.1f); Assert.Equal(v.moveEndPos, v.moveTarget.localPosition);
+        Assert.Equal(0, G.sLv);
         Assert.True(v.gameHandTrans.gameObject.activeSelf);
         GameObject dress = v.lvTransList[1].gameObject;
-        Scenes.Tap(dress);
-        Assert.Equal(2, GameManager.Instance.sLv);
+        Tap(dress);
+        Assert.Equal(2, G.sLv);
         Assert.Equal("map_item_store_2", dress.GetComponentInChildren<Animator>().playingState);
-        Host.Run(0.9f);
-        Assert.True(Loading.current == null);
-        Host.Run(0.2f);
-        Assert.Equal("DressUp", Active);
+        Host.Run(0.9f); Assert.True(Loading.current == null);
+        Host.Run(0.2f); Assert.Equal("DressUp", Active);
     }
 
     [Theory]
@@ -269,43 +223,40 @@ public class FlowTests
     [InlineData(5, 6, "map_item_ball_2", "Play")]
     public void MapSpotOpensItsLevel(int spot, int sLv, string anim, string scene)
     {
-        Scenes.Reset();
-        GameManager.Instance.sLv = 0;
-        GameObject s = Scenes.Open("Map", Scenes.Map).view.lvTransList[spot].gameObject;
-        Scenes.Tap(s);
-        Assert.Equal(sLv, GameManager.Instance.sLv);
+        Reset();
+        G.sLv = 0;
+        GameObject s = Open("Map", Map).view.lvTransList[spot].gameObject;
+        Tap(s);
+        Assert.Equal(sLv, G.sLv);
         Assert.Equal(anim, s.GetComponentInChildren<Animator>().playingState);
-        Host.Run(1.1f);
-        Assert.Equal(scene, Active);
+        Host.Run(1.1f); Assert.Equal(scene, Active);
     }
 
     [Fact]
     public void SwipeMovesMapBetweenEnds()
     {
-        Scenes.Reset();
-        GameManager.Instance.sLv = 0;
-        MapView v = Scenes.Open("Map", Scenes.Map).view;
+        Reset();
+        G.sLv = 0;
+        MapView v = Open("Map", Map).view;
         Assert.Equal(v.moveEndPos, v.moveTarget.localPosition);
-        Scenes.Drag(new Vector3(3, -3, 0), new Vector3(-3, -3, 0));
-        Host.Run(1.6f);
-        Assert.Equal(v.moveStartPos, v.moveTarget.localPosition);
-        Scenes.Drag(new Vector3(-3, -3, 0), new Vector3(3, -3, 0));
-        Host.Run(1.6f);
-        Assert.Equal(v.moveEndPos, v.moveTarget.localPosition);
+        Drag(new Vector3(3, -3, 0), new Vector3(-3, -3, 0));
+        Host.Run(1.6f); Assert.Equal(v.moveStartPos, v.moveTarget.localPosition);
+        Drag(new Vector3(-3, -3, 0), new Vector3(3, -3, 0));
+        Host.Run(1.6f); Assert.Equal(v.moveEndPos, v.moveTarget.localPosition);
     }
 
     [Fact]
     public void RatePromptAtSixUntilRated()
     {
-        Scenes.Reset();
-        GameManager.Instance.sLv = 0;
+        Reset();
+        G.sLv = 0;
         PlayerPrefs.SetInt("rateUs", 6);
-        Scenes.Open("Map", Scenes.Map);
+        Open("Map", Map);
         RateUsPopUp r = Scenes.Canvas.GetComponentInChildren<RateUsPopUp>();
         Assert.Equal(0, PlayerPrefs.GetInt("rateUs", 0));
-        Scenes.Output(r.OnClickRate);
+        Output(r.OnClickRate);
         PlayerPrefs.SetInt("rateUs", 6);
-        Scenes.Go("Map");
+        Go("Map");
         Assert.Null(Scenes.Canvas.GetComponentInChildren<RateUsPopUp>());
         Assert.Equal(6, PlayerPrefs.GetInt("rateUs", 0));
     }
@@ -316,100 +267,78 @@ public class FlowTests
     [InlineData(2, false, true, true)]
     public void PurchaseFlagsOpenTheirContent(int product, bool decora, bool levelIcon, bool levels)
     {
-        Scenes.Reset();
-        UnlockManager u = UnlockManager.instance;
-        new Action[] { u.SaveUnlockFullVersion, u.SaveUnlockAllContent, u.SaveUnlockAllLevel }[product]();
-        Assert.Equal(decora, u.GetSideIconUnlockStatusByUi(Scenes.Icon("a", UIToolIconButton.LockType.Iap)));
-        Assert.Equal(levelIcon, u.GetSideIconUnlockStatusByUi(Scenes.Icon("b", UIToolIconButton.LockType.Iap, IapPopUp.IapShopType.Full_Level)));
-        Assert.Equal(levels, u.GetMapSceneUnlockStatus(UnlockManager.Level4));
-        Assert.Equal(levels, u.GetFoodContentUnlockStatus("food_1"));
-        Assert.Equal(product == 0, u.GetUnlockAllCaracters() && u.GetCaracterUnlockStatus(Scenes.babies[0]) && u.GetUnlockFullVersion() &&
-            u.GetSideIconUnlockStatusByUi(Scenes.Icon("c", UIToolIconButton.LockType.Iap, IapPopUp.IapShopType.Full_Caracters)));
+        Reset();
+        new Action[] { U.SaveUnlockFullVersion, U.SaveUnlockAllContent, U.SaveUnlockAllLevel }[product]();
+        var iap = UIToolIconButton.LockType.Iap;
+        Assert.Equal(decora, U.GetSideIconUnlockStatusByUi(Icon("a", iap)));
+        Assert.Equal(levelIcon, U.GetSideIconUnlockStatusByUi(Icon("b", iap, IapPopUp.IapShopType.Full_Level)));
+        Assert.Equal(levels, U.GetMapSceneUnlockStatus(UnlockManager.Level4));
+        Assert.Equal(levels, U.GetFoodContentUnlockStatus("food_1"));
+        Assert.Equal(product == 0, U.GetUnlockAllCaracters() && U.GetCaracterUnlockStatus(babies[0]) && U.GetUnlockFullVersion() &&
+            U.GetSideIconUnlockStatusByUi(Icon("c", iap, IapPopUp.IapShopType.Full_Caracters)));
     }
 
     [Fact]
     public void VideoUnlocksLast24Hours_MapLevelOnlyRises()
     {
-        Scenes.Reset();
-        UnlockManager u = UnlockManager.instance;
-        UIToolIconButton video = Scenes.Icon("hat_1", UIToolIconButton.LockType.Video), iap = Scenes.Icon("hat_2", UIToolIconButton.LockType.Iap);
-        u.SaveSideIconUnlockByUi(iap);
-        Assert.False(u.GetSideIconUnlockStatusByUi(iap));
+        Reset();
+        UIToolIconButton video = Icon("hat_1", UIToolIconButton.LockType.Video), iap = Icon("hat_2", UIToolIconButton.LockType.Iap);
+        U.SaveSideIconUnlockByUi(iap);
+        Assert.False(U.GetSideIconUnlockStatusByUi(iap));
         foreach (double h in new[] { 23.5, 24.5 })
         {
             string at = (DateTime.Now.Ticks - TimeSpan.FromHours(h).Ticks).ToString();
-            foreach (string k in new[] { "hat_1", "blackboy_selectpage", "food_1" }) PlayerPrefs.SetString(k, at);
-            Assert.Equal(h < 24, u.GetSideIconUnlockStatusByUi(video));
-            Assert.Equal(h < 24, u.GetCaracterUnlockStatus("blackboy_selectpage"));
-            Assert.Equal(h < 24, u.GetFoodContentUnlockStatus("food_1"));
+            foreach (string k in new[] { "hat_1", babies[0], "food_1" }) PlayerPrefs.SetString(k, at);
+            Assert.Equal(h < 24, U.GetSideIconUnlockStatusByUi(video));
+            Assert.Equal(h < 24, U.GetCaracterUnlockStatus(babies[0]));
+            Assert.Equal(h < 24, U.GetFoodContentUnlockStatus("food_1"));
         }
-        u.SetMapLevel(3);
-        u.SetMapLevel(2);
-        Assert.Equal(3, u.GetUnlockMapLevel());
+        U.SetMapLevel(3);
+        U.SetMapLevel(2);
+        Assert.Equal(3, U.GetUnlockMapLevel());
     }
 
     [Fact]
     public void LockedIconOpensItsPopup_UnlockedClicks()
     {
-        Scenes.Reset();
-        Scenes.Prefab<IapPopUp>("MiniIapPopup");
-        Scenes.Prefab<IapPopUp>("IapPopUp");
-        UIToolIconButton video = Scenes.Icon("hat_1", UIToolIconButton.LockType.Video, IapPopUp.IapShopType.Full_Level);
-        UIToolIconButton iap = Scenes.Icon("hat_2", UIToolIconButton.LockType.Iap);
+        Reset();
+        Prefab<IapPopUp>("MiniIapPopup");
+        Prefab<IapPopUp>("IapPopUp");
+        UIToolIconButton video = Icon("hat_1", UIToolIconButton.LockType.Video, IapPopUp.IapShopType.Full_Level);
+        UIToolIconButton iap = Icon("hat_2", UIToolIconButton.LockType.Iap);
         int clicks = 0;
         video.onClickEvent.AddListener(() => clicks++);
-        Scenes.Frames();
-        Assert.NotNull(video.transform.Find("lockImg"));
+        Frames(); Assert.NotNull(video.transform.Find("lockImg"));
         iap.OnPointerClick(new BaseEventData());
         Assert.NotNull(Scenes.Canvas.Find("IapPopUp(Clone)"));
         video.OnPointerClick(new BaseEventData());
         Assert.Equal(IapPopUp.IapShopType.Full_Level, Scenes.Canvas.Find("MiniIapPopup(Clone)").GetComponent<IapPopUp>().shopType);
         Assert.Equal(0, clicks);
         PluginManager.Instance.VideoWatched("hat_1");
-        Scenes.Frames();
-        Assert.Null(video.transform.Find("lockImg"));
+        Frames(); Assert.Null(video.transform.Find("lockImg"));
         video.OnPointerClick(new BaseEventData());
         Assert.Equal(1, clicks);
-        UIToolIconButton again = Scenes.Icon("hat_1", UIToolIconButton.LockType.Video);
-        Scenes.Frames();
-        Assert.Null(again.transform.Find("lockImg"));
-    }
-
-    [Fact]
-    public void DeliveredPurchaseUnlocksTheOpenPage()
-    {
-        Scenes.Reset();
-        Scenes.Prefab<IapPopUp>("MiniIapPopup");
-        BabiesController c = Scenes.Open("Babies", Scenes.Babies);
-        Scenes.Tap(c.view.babyList[0]);
-        Scenes.Canvas.GetComponentInChildren<IapPopUp>().OnClickBuy();
-        Scenes.Frames();
-        Assert.True(c.lock2.activeSelf);
-        Assert.False(UnlockManager.instance.GetUnlockAllCaracters());
-        PluginManager.Instance.PurchaseDelivered(UnlockManager.all_caracter, false);
-        Assert.True(UnlockManager.instance.GetUnlockAllCaracters());
-        Assert.False(c.lock1.activeSelf || c.lock2.activeSelf || c.lock3.activeSelf);
+        UIToolIconButton again = Icon("hat_1", UIToolIconButton.LockType.Video);
+        Frames(); Assert.Null(again.transform.Find("lockImg"));
     }
 
     [Fact]
     public void TouchScaleSquashesOnlyWhileInteractable()
     {
-        Scenes.Reset();
-        RectTransform b = Scenes.Btn("Btn", null);
+        Reset();
+        RectTransform b = Btn("Btn");
         UITouchScale t = b.gameObject.AddComponent<UITouchScale>();
         t.onTouchDown = new UnityEvent();
         int downs = 0;
         t.onTouchDown.AddListener(() => downs++);
-        Scenes.Frames();
+        Frames();
         b.GetComponent<Button>().interactable = false;
         t.OnPointerDown(new PointerEventData());
-        Host.Run(0.1f);
-        Assert.Equal(0, downs);
+        Host.Run(0.1f); Assert.Equal(0, downs);
         Assert.Equal(Vector3.one, b.localScale);
         b.GetComponent<Button>().interactable = true;
         t.OnPointerDown(new PointerEventData());
-        Host.Run(0.12f);
-        Assert.Equal(1, downs);
+        Host.Run(0.12f); Assert.Equal(1, downs);
         Assert.True(b.localScale.x > 1 && b.localScale.y < 1);
     }
 }

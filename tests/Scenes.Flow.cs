@@ -5,7 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-// The scenes from launch to the map (Launch, HomePage, StoryPage, Babies, Map), wired as the scenes hold them.
+// The scenes from launch to the map, wired as the scenes hold them.
 static partial class Scenes
 {
     public static readonly string[] babies = { "blackboy_selectpage", "blackgirl_selectpage", "whiteboy_selectpage", "whitegirl_selectpage" };
@@ -13,7 +13,7 @@ static partial class Scenes
 
     public static Transform Canvas => GameObject.FindGameObjectWithTag("Canvas").transform;
 
-    /// <summary>A prefab of the project (an asset: no Awake until instantiated).</summary>
+    // A prefab of the project: an asset, no Awake until instantiated.
     public static T Prefab<T>(string path) where T : Component
     {
         GameObject g = new GameObject(path);
@@ -21,7 +21,7 @@ static partial class Scenes
         return g.AddComponent<T>();
     }
 
-    /// <summary>Opens scene through the Loading screen, as the game does, and returns once it is gone.</summary>
+    // Opens scene through the Loading screen and returns once the Loading is gone.
     public static void Go(string scene)
     {
         Loading.Create(scene);
@@ -36,27 +36,30 @@ static partial class Scenes
         return page;
     }
 
-    public static RectTransform Btn(string name, UnityAction click, float x = 0, float y = 0)
+    public static RectTransform Btn(string name, UnityAction click = null)
     {
         RectTransform r = Obj(name, Canvas).AddComponent<RectTransform>();
-        r.anchoredPosition = new Vector2(x, y);
         Button b = r.gameObject.AddComponent<Button>();
         if (click != null) b.onClick.AddListener(click);
         return r;
     }
 
-    /// <summary>The event system's click on a UI button (only while it is active, enabled and interactable).</summary>
+    // The event system's click: only on an active, enabled, interactable button.
     public static void Click(Component c) => c.GetComponent<Button>().OnPointerClick(new PointerEventData());
 
-    static SpriteRenderer Sr(string name, Transform parent = null) => Obj(name, parent).AddComponent<SpriteRenderer>();
+    static SpriteRenderer Sr(string name) => Obj(name).AddComponent<SpriteRenderer>();
 
-    static RectTransform[] Menu(UnityAction menu, UnityAction shop, UnityAction music, UnityAction rate, UnityAction home) => new[]
+    // Unset SpriteRenderer fields get a sprite object; btnX fields a button calling OnXClick (btnMusicOff: OnMusicClick).
+    static T Wire<T>(T c) where T : Component
     {
-        Btn("BtnMenu", menu, -580, 300), Btn("BtnShop", shop, -460, 300), Btn("BtnMusic", music, -340, 300),
-        Btn("BtnMusicOff", music, -340, 300), Btn("BtnRateus", rate, -220, 300), Btn("BtnHome", home, -100, 300)
-    };
+        foreach (var f in typeof(T).GetFields())
+            if (f.FieldType == typeof(SpriteRenderer) && f.GetValue(c) == null) f.SetValue(c, Sr(f.Name));
+            else if (f.FieldType == typeof(RectTransform) && typeof(T).GetMethod("On" + f.Name.Substring(3).Replace("Off", "") + "Click") is var m && m != null)
+                f.SetValue(c, Btn(f.Name, (UnityAction)m.CreateDelegate(typeof(UnityAction), c)));
+        return c;
+    }
 
-    /// <summary>Every store id field holds " its own name " (LaunchManager trims them).</summary>
+    // Every store id field holds " its own name " (LaunchManager trims them).
     public static LaunchManager Launcher()
     {
         LaunchManager l = Add<LaunchManager>("LaunchManager");
@@ -65,13 +68,7 @@ static partial class Scenes
         return l;
     }
 
-    public static void DefaultIds()
-    {
-        UnlockManager.full_version = "full_version"; UnlockManager.all_content = "all_content";
-        UnlockManager.all_level = "all_level"; UnlockManager.no_ads = "no_ads"; UnlockManager.all_caracter = "all_caracter";
-    }
-
-    /// <summary>The crab is the object named PlayBtn (its collider comes when it arrives); playBtn is its sign.</summary>
+    // The crab is the object named PlayBtn (its collider comes on arrival); playBtn is its sign.
     public static HomePageManager Home()
     {
         HomePageViewController v = Add<HomePageViewController>("HomePageView");
@@ -79,20 +76,18 @@ static partial class Scenes
         v.logo = Sr("Logo");
         Add<ParticleSystem>("LogoParticle", v.logo.transform);
         v.logoHidePos = new Vector3(0, 9, 0); v.logoShowPos = new Vector3(0, 2.5f, 0); v.logoMoveTime = 1;
-        v.skyBg = Sr("Sky"); v.beachBg = Sr("Beach"); v.cloud1Bg = Sr("Cloud1"); v.cloud2Bg = Sr("Cloud2"); v.cloud3Bg = Sr("Cloud3");
-        v.BgFromV3 = new Vector3(-20, 0, 0); v.BgToV3 = new Vector3(20, 0, 0); v.mbMoveSpeed = 0.01f;
         v.crab = Obj("PlayBtn").transform; v.crabMoveTime = 0.5f;
         v.crabHidePos = new Vector3(12, -3, 0); v.crabShowPos = new Vector3(4, -3, 0);
         v.playBtn = Obj("PlaySign", v.crab).transform;
         HomePageUIController u = Add<HomePageUIController>("HomePageUI");
         u.gameObject.AddComponent<SpriteLayerInputManager>();
-        u.btnShop = Btn("BtnShop", u.OnClickShop, -560, 300);
-        u.btnSound = Btn("BtnSound", null, 560, 300);
+        u.btnShop = Btn("BtnShop", u.OnClickShop);
+        u.btnSound = Btn("BtnSound");
         u.btnSound.gameObject.AddComponent<Toggle>();
-        u.btnPrivacy = Btn("BtnPrivacy", u.ShowPrivacy, 440, 300);
-        u.btnRateus = Btn("BtnRateus", u.ShowRateus, -560, 150);
+        u.btnPrivacy = Btn("BtnPrivacy", u.ShowPrivacy);
+        u.btnRateus = Btn("BtnRateus", u.ShowRateus);
         HomePageManager m = Add<HomePageManager>("HomePageManager");
-        m.uiController = u; m.viewController = v; m.uiTime = 0.5f;
+        m.uiController = u; m.viewController = Wire(v); m.uiTime = 0.5f;
         return m;
     }
 
@@ -106,13 +101,11 @@ static partial class Scenes
         return s;
     }
 
-    /// <summary>whiteboy has no lock; lock1-3 are the lock children of blackboy, blackgirl and whitegirl.</summary>
+    // whiteboy has no lock; lock1-3 are the "lock" children of blackboy, blackgirl and whitegirl.
     public static BabiesController Babies()
     {
-        BabiesView v = Add<BabiesView>("BabiesView");
+        BabiesView v = Wire(Add<BabiesView>("BabiesView"));
         v.gameObject.AddComponent<SpriteLayerInputManager>();
-        v.cloud1 = Sr("Cloud1"); v.cloud2 = Sr("Cloud2"); v.cloud3 = Sr("Cloud3"); v.beach = Sr("Beach"); v.sky = Sr("Sky");
-        v.BgFromV3 = new Vector3(-20, 0, 0); v.BgToV3 = new Vector3(20, 0, 0); v.mbMoveSpeed = 0.01f;
         v.babyList = new List<GameObject>();
         for (int i = 0; i < 4; i++)
         {
@@ -122,24 +115,19 @@ static partial class Scenes
             if (i != 2) Obj("lock", b.transform);
             v.babyList.Add(b);
         }
-        BabiesUi u = Add<BabiesUi>("BabiesUi");
-        RectTransform[] m = Menu(u.OnMenuClick, u.OnShopClick, u.OnMusicClick, u.OnRateusClick, u.OnHomeClick);
-        u.btnMenu = m[0]; u.btnShop = m[1]; u.btnMusic = m[2]; u.btnMusicOff = m[3]; u.btnRateus = m[4]; u.btnHome = m[5];
         BabiesController c = Add<BabiesController>("BabiesController");
-        c.view = v; c.ui = u;
+        c.view = v; c.ui = Wire(Add<BabiesUi>("BabiesUi"));
         c.lock1 = v.babyList[0].transform.Find("lock").gameObject;
         c.lock2 = v.babyList[1].transform.Find("lock").gameObject;
         c.lock3 = v.babyList[3].transform.Find("lock").gameObject;
         return c;
     }
 
-    /// <summary>The level spots sit on the panned map root, each with its Animator on a child.</summary>
+    // The level spots sit on the panned map root, each with its Animator on a child.
     public static MapController Map()
     {
-        MapView v = Add<MapView>("MapView");
+        MapView v = Wire(Add<MapView>("MapView"));
         v.gameObject.AddComponent<SpriteLayerInputManager>();
-        v.cloud1 = Sr("Cloud1"); v.cloud2 = Sr("Cloud2"); v.cloud3 = Sr("Cloud3"); v.beach = Sr("Beach"); v.sky = Sr("Sky");
-        v.BgFromV3 = new Vector3(-20, 0, 0); v.BgToV3 = new Vector3(20, 0, 0); v.mbMoveSpeed = 0.01f;
         v.moveTarget = Obj("MapRoot").transform;
         v.moveStartPos = new Vector3(4, 0, 0); v.moveEndPos = new Vector3(-4, 0, 0); v.moveSpeed = 1; v.fingerDistance = 50;
         v.gameHandTrans = Obj("Hand").transform;
@@ -151,15 +139,11 @@ static partial class Scenes
             Add<Animator>("Anim", l.transform);
             v.lvTransList.Add(l.transform);
         }
-        MapUi u = Add<MapUi>("MapUi");
-        RectTransform[] m = Menu(u.OnMenuClick, u.OnShopClick, u.OnMusicClick, u.OnRateusClick, u.OnHomeClick);
-        u.btnMenu = m[0]; u.btnShop = m[1]; u.btnMusic = m[2]; u.btnMusicOff = m[3]; u.btnRateus = m[4]; u.btnHome = m[5];
         MapController c = Add<MapController>("MapController");
-        c.view = v; c.ui = u;
+        c.view = v; c.ui = Wire(Add<MapUi>("MapUi"));
         return c;
     }
 
-    /// <summary>A side icon (a sprite) with its two lock sprites.</summary>
     public static UIToolIconButton Icon(string id, UIToolIconButton.LockType lockType, IapPopUp.IapShopType shop = IapPopUp.IapShopType.Full_Decora)
     {
         UIToolIconButton i = Sprite(id).AddComponent<UIToolIconButton>();

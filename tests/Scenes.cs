@@ -9,6 +9,8 @@ static partial class Scenes
     public static void Reset()
     {
         Host.Reset();
+        UnlockManager.full_version = "full_version"; UnlockManager.all_content = "all_content";
+        UnlockManager.all_level = "all_level"; UnlockManager.no_ads = "no_ads"; UnlockManager.all_caracter = "all_caracter";
         GameManager g = GameManager.Instance;
         g.sLv = -1; g.curBabyId = 0; g.isChangeCloth = false; g.canClick = true;
         g.savedBoy1 = g.savedBoy2 = g.savedGirl1 = g.savedGirl2 = null;
