@@ -4,12 +4,11 @@ using System;
 /// <summary>
 /// Yes/no popup (prefab "ConfirmPopUp"). instance is the open one.
 /// </summary>
-public class ConfirmPopUpController : MonoBehaviour
+public class ConfirmPopUpController : YesNoPopUp
 {
     public static ConfirmPopUpController instance;
 
     public string message;
-    Action<bool> m_onResult;
 
     public static ConfirmPopUpController CreateAlert()
     {
@@ -25,24 +24,5 @@ public class ConfirmPopUpController : MonoBehaviour
     {
         this.message = message;
         m_onResult = onResult;
-    }
-
-    public void OnClickYes()
-    {
-        Answer(true);
-    }
-
-    public void OnClickNo()
-    {
-        Answer(false);
-    }
-
-    void Answer(bool result)
-    {
-        Action<bool> onResult = m_onResult;
-        m_onResult = null;
-        Destroy(gameObject);
-        if (onResult != null)
-            onResult(result);
     }
 }
