@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class BabyCareTests
@@ -12,7 +11,7 @@ public class BabyCareTests
     static void Clean(GameObject icon)
     {
         Scenes.Press(icon); Host.Run(1);
-        Scenes.Stroke(Rest, Body - new Vector3(0.8f, 0), Body + new Vector3(0.8f, 0)); Host.Run(1.5f);
+        Scenes.Drag(Rest, Body - new Vector3(0.8f, 0), Body + new Vector3(0.8f, 0)); Host.Run(1.5f);
     }
 
     // The swim game up to the pump on the ring's valve.
@@ -20,7 +19,7 @@ public class BabyCareTests
     {
         Scenes.Press(c.ui.PumpObj); Host.Run(1);
         Scenes.Tap(c.view.aport1.gameObject); Host.Run(2.5f);
-        Scenes.Stroke(new Vector3(-2, -2), new Vector3(-3, 1)); Host.Run(1.5f);
+        Scenes.Drag(new Vector3(-2, -2), new Vector3(-3, 1)); Host.Run(1.5f);
     }
 
     [Fact]
@@ -28,8 +27,7 @@ public class BabyCareTests
     {
         Scenes.Reset();
         PlayerPrefs.SetInt("rateUs", 2);
-        GameManager.Instance.curBabyId = 3;
-        BabyCareController c = Scenes.OpenBabyCare();
+        BabyCareController c = Scenes.OpenBabyCare(3);
         BabyCareView v = c.view; BabyCareUi u = c.ui;
         Clean(u.TowelObj); Clean(u.SpongeObj);
         Assert.True(Done(u.TowelObj) && Done(u.SpongeObj));
@@ -37,43 +35,39 @@ public class BabyCareTests
 
         Scenes.Press(u.PantsObj); Host.Run(1);
         Scenes.Tap(v.step1); Host.Run(6.5f);
-        Scenes.Stroke(new Vector3(2, -2), new Vector3(-0.6f, -0.95f), new Vector3(0.8f, -0.95f)); Host.Run(6.5f);
+        Scenes.Drag(new Vector3(2, -2), new Vector3(-0.6f, -0.95f), new Vector3(0.8f, -0.95f)); Host.Run(6.5f);
         Scenes.Tap(v.step2); Scenes.Tap(v.step3); Host.Run(2);
         Assert.True(Done(u.PantsObj));
         Assert.True(u.PliersObj.activeSelf && u.ScreenObj.activeSelf && u.PumpObj.activeSelf && !u.TowelObj.activeSelf);
 
         Scenes.Press(u.PliersObj); Host.Run(1);
-        for (int i = 0; i < 3; i++) { Scenes.Stroke(Rest, Body, Dish); Host.Run(3); }
+        for (int i = 0; i < 3; i++) { Scenes.Drag(Rest, Body, Dish); Host.Run(3); }
         Assert.True(Done(u.PliersObj));
         Clean(u.ScreenObj); Assert.True(Done(u.ScreenObj));
 
         PumpOn(c);
         Vector3 h = v.pumpPart2.transform.position;
-        Scenes.Stroke(h, h + Up, h, h + Up, h, h + Up, h, h + Up, h, h + Up, h, h + Up, h); Host.Run(1.5f);
+        Scenes.Drag(h, h + Up, h, h + Up, h, h + Up, h, h + Up, h, h + Up, h, h + Up, h); Host.Run(1.5f);
         Scenes.Tap(v.aport1.gameObject); Host.Run(2.5f);
         Assert.True(Done(u.PumpObj));
 
-        Scenes.Press(u.buttonFinish.gameObject); Host.Run(2);
-        Assert.Equal(1, PlayerPrefs.GetInt("lvCompelete", 0));
-        Assert.Equal(3, PlayerPrefs.GetInt("rateUs", 0));
-        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Scenes.FinishToMap(u.buttonFinish, 2, 1, 3);
     }
 
     [Fact]
     public void PliersDropOnlyAHeldPieceAndCarryOneAtATime()
     {
         Scenes.Reset();
-        GameManager.Instance.curBabyId = 1;
-        BabyCareController c = Scenes.OpenBabyCare();
+        BabyCareController c = Scenes.OpenBabyCare(1);
         Transform pliers = c.view.pliersTool.transform;
         Scenes.Press(c.ui.PliersObj); Host.Run(1);
         // Empty over the dish: nothing happens, and released off a piece the pliers go back.
-        Scenes.Stroke(Rest, Dish); Host.Run(1);
+        Scenes.Drag(Rest, Dish); Host.Run(1);
         Assert.True(pliers.position == Rest && pliers.GetComponent<SpriteDrag>().enabled);
         // A piece is held through a release, and passing the baby again picks no second one.
-        Scenes.Stroke(Rest, Body, Body + new Vector3(1.5f, 0)); Host.Run(1);
+        Scenes.Drag(Rest, Body, Body + new Vector3(1.5f, 0)); Host.Run(1);
         Assert.True(pliers.position == Rest && pliers.childCount == 2);
-        Scenes.Stroke(Rest, Body, Dish); Host.Run(3);
+        Scenes.Drag(Rest, Body, Dish); Host.Run(3);
         Assert.Equal(2, pliers.childCount);
         Assert.True(pliers.GetChild(1).localScale == Vector3.zero && pliers.position == Rest);
         Assert.False(Done(c.ui.PliersObj));
@@ -83,13 +77,12 @@ public class BabyCareTests
     public void PumpCountsOnlyStrokesThatGoBackDown()
     {
         Scenes.Reset();
-        GameManager.Instance.curBabyId = 2;
-        BabyCareController c = Scenes.OpenBabyCare();
+        BabyCareController c = Scenes.OpenBabyCare(2);
         PumpOn(c);
         Vector3 h = c.view.pumpPart2.transform.position, m = h + Up * 0.3f; // handle at 0.62: not back down
-        Scenes.Stroke(h, h + Up, m, h + Up, m, h + Up, m, h + Up, m, h + Up, m, h + Up, h); Host.Run(0.5f);
+        Scenes.Drag(h, h + Up, m, h + Up, m, h + Up, m, h + Up, m, h + Up, m, h + Up, h); Host.Run(0.5f);
         Assert.NotEqual("BabyCare/tools/buoy_2.png", c.view.buoy.sprite.texture.name);
-        Scenes.Stroke(h, h + Up, h, h + Up, h); Host.Run(0.5f);
+        Scenes.Drag(h, h + Up, h, h + Up, h); Host.Run(0.5f);
         Assert.Equal("BabyCare/tools/buoy_2.png", c.view.buoy.sprite.texture.name);
     }
 
@@ -97,8 +90,7 @@ public class BabyCareTests
     public void DiaperGameClosedEarlyStaysUndoneAndStartsOver()
     {
         Scenes.Reset();
-        GameManager.Instance.curBabyId = 4;
-        BabyCareController c = Scenes.OpenBabyCare();
+        BabyCareController c = Scenes.OpenBabyCare(4);
         BabyCareView v = c.view;
         Scenes.Press(c.ui.PantsObj); Host.Run(1);
         Assert.False(GameManager.Instance.canClick);

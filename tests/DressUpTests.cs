@@ -1,7 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Issue 7, mini game 2: DressUp.
@@ -13,19 +11,15 @@ public class DressUpTests
         Scenes.Reset();
         DressUpController c = Scenes.OpenDressUp(1, locked: true);
         Assert.Equal("dailycare1.0_core_baby_dressup", ModuleManager.Instance.currentModule);
-        IapPopUp popup = Object.FindObjectOfType<IapPopUp>();
+        IapPopUp popup = Scenes.Popup<IapPopUp>();
         Assert.Equal(IapPopUp.IapShopType.Full_Level, popup.shopType);
         popup.OnClickVideo();
         popup.OnClickBuy();
         Host.Run(2f);
         Assert.True(popup);
-        Assert.Null(Object.FindObjectOfType<GameTipAlertPopController>());
+        Assert.Null(Scenes.Popup<GameTipAlertPopController>());
         Assert.Equal(-300, c.ui.uiBar.anchoredPosition.y);
-        PluginManager.Instance.VideoWatched("Dressup");
-        Scenes.Frames();
-        Assert.False(popup);
-        Assert.Equal(1, PlayerPrefs.GetInt("Dressup", 0));
-        Assert.NotNull(Object.FindObjectOfType<GameTipAlertPopController>());
+        Scenes.WatchLevelVideo(popup, "Dressup");
         Assert.NotNull(GameObject.Find("Toy/lockImg"));
     }
 
@@ -39,20 +33,20 @@ public class DressUpTests
         PluginManager.Instance.PurchaseDelivered(UnlockManager.all_level, false);
         Scenes.Frames();
         Assert.Null(GameObject.Find("Toy/lockImg"));
-        Scenes.DuCloseTip();
+        Scenes.CloseTip(1);
         Assert.Equal(-50, ui.uiBar.anchoredPosition.y, 2);
         Assert.True(ui.boyHat.activeSelf && !ui.girlHat.activeSelf);
         BodyPart baby = Scenes.DressedBaby();
-        Scenes.DuDress("BoyHat", 2);
+        Scenes.Dress("BoyHat", 2);
         Assert.Equal("DressUp/BoyHat/hat_2.png", baby.hat.sprite.texture.name);
         Assert.True(baby.hat.gameObject.activeSelf && !baby.hair.activeSelf);
         Assert.True(c.view.hatParticle.isPlaying);
-        Scenes.DuDress("BoyCloth", 1);
-        Scenes.DuDress("BoyMask", 3);
-        Scenes.DuDress("SwimRing", 1);
+        Scenes.Dress("BoyCloth", 1);
+        Scenes.Dress("BoyMask", 3);
+        Scenes.Dress("SwimRing", 1);
         RectTransform finish = (RectTransform)ui.buttonFinish.transform;
         Assert.Equal(60, finish.anchoredPosition.x);
-        Scenes.DuDress("Toy", 2);
+        Scenes.Dress("Toy", 2);
         Host.Run(1f);
         Assert.Equal(-60, finish.anchoredPosition.x, 2);
         Assert.True(ui.buttonFinish.enabled && ui.doneArrow.activeSelf);
@@ -62,11 +56,7 @@ public class DressUpTests
         Assert.Equal("DressUp/SwimRing/swinring_1.png", baby.swimRing.sprite.texture.name);
         Assert.Equal("DressUp/Toys/toy_2.png", baby.toy.sprite.texture.name);
         Assert.False(baby.whiteHip.activeSelf);
-        ui.buttonFinish.OnPointerClick(new PointerEventData());
-        Host.Run(2f);
-        Assert.Equal("Map", SceneManager.GetActiveScene().name);
-        Assert.Equal(2, PlayerPrefs.GetInt("lvCompelete", 0));
-        Assert.Equal(1, PlayerPrefs.GetInt("rateUs", 0));
+        Scenes.FinishToMap(ui.buttonFinish, 2, 2, 1);
         GameObject saved = GameManager.Instance.savedBoy1;
         Assert.True(saved && !saved.activeSelf);
         Assert.Equal("DressUp/Toys/toy_2.png", saved.GetComponentInChildren<BodyPart>(true).toy.sprite.texture.name);
@@ -82,12 +72,12 @@ public class DressUpTests
     {
         Scenes.Reset();
         DressUpController c = Scenes.OpenDressUp(id);
-        Scenes.DuCloseTip();
+        Scenes.CloseTip(1);
         BodyPart baby = Scenes.DressedBaby();
-        Assert.Equal(Scenes.DuBabies[id] + "_stand(Clone)", baby.transform.parent.name);
+        Assert.Equal(Scenes.babyNames[id - 1] + "_stand(Clone)", baby.transform.parent.name);
         bool boy = hat == "BoyHat";
         Assert.True(c.ui.boyCloth.activeSelf == boy && c.ui.boyMask.activeSelf == boy && c.ui.girlCloth.activeSelf != boy);
-        Scenes.DuDress(hat, 1);
+        Scenes.Dress(hat, 1);
         Assert.Equal(url, baby.hat.sprite.texture.name);
         Assert.All(new[] { baby.hair, baby.whair1, baby.whair2, baby.wbow }.Where(h => h != null), h => Assert.False(h.activeSelf));
         c.ui.buttonFinish.onClick.Invoke();
@@ -95,7 +85,7 @@ public class DressUpTests
         GameManager g = GameManager.Instance;
         foreach (string s in new[] { "savedBoy1", "savedBoy2", "savedGirl1", "savedGirl2" })
             Assert.Equal(s == slot, (GameObject)typeof(GameManager).GetField(s).GetValue(g) != null);
-        GameObject prefab = Resources.Load<GameObject>(Scenes.DuBabies[id] + "_stand");
+        GameObject prefab = Resources.Load<GameObject>(Scenes.babyNames[id - 1] + "_stand");
         BodyPart plain = Object.Instantiate(prefab).GetComponentInChildren<BodyPart>();
         Scenes.Frames();
         g.isChangeCloth = true;
@@ -112,17 +102,17 @@ public class DressUpTests
     {
         Scenes.Reset();
         Scenes.OpenDressUp(3);
-        Scenes.DuCloseTip();
+        Scenes.CloseTip(1);
         BodyPart baby = Scenes.DressedBaby();
-        Scenes.DuDress("BoyHat", 1);
-        Scenes.DuDress("BoyCloth", 2);
-        Scenes.DuClick("BoyClothIcons/Reset");
+        Scenes.Dress("BoyHat", 1);
+        Scenes.Dress("BoyCloth", 2);
+        Scenes.Press("BoyClothIcons/Reset"); Scenes.Frames();
         Assert.True(baby.whiteHip.activeSelf && baby.jhip);
         Assert.All(new[] { baby.body, baby.armL, baby.armR, baby.hip, baby.legL, baby.legR }, r => Assert.Null(r.sprite));
-        Scenes.DuClick("BoyHat");
+        Scenes.Press("BoyHat"); Scenes.Frames();
         Host.Run(1f);
-        Scenes.DuClick("BoyHat_3");
-        Scenes.DuClick("BoyHatIcons/Reset");
+        Scenes.Press("BoyHat_3"); Scenes.Frames();
+        Scenes.Press("BoyHatIcons/Reset"); Scenes.Frames();
         Host.Run(1f);
         Assert.Null(baby.hat.sprite);
         Assert.True(baby.hair.activeSelf && baby.jhair);
@@ -134,16 +124,16 @@ public class DressUpTests
         Scenes.Reset();
         Resources.Load<IapPopUp>("IapPopUp");
         Scenes.OpenDressUp(2);
-        Scenes.DuCloseTip();
+        Scenes.CloseTip(1);
         BodyPart baby = Scenes.DressedBaby();
-        Scenes.DuDress("SwimRing", 3);
+        Scenes.Dress("SwimRing", 3);
         Assert.Null(baby.swimRing.sprite);
-        Assert.NotNull(Object.FindObjectOfType<IapPopUp>());
+        Assert.NotNull(Scenes.Popup<IapPopUp>());
         PluginManager.Instance.PurchaseDelivered(UnlockManager.all_content, false);
         Scenes.Frames();
-        Assert.Null(Object.FindObjectOfType<IapPopUp>());
+        Assert.Null(Scenes.Popup<IapPopUp>());
         Assert.Null(GameObject.Find("SwimRing_3/lockImg"));
-        Scenes.DuClick("SwimRing_3");
+        Scenes.Press("SwimRing_3"); Scenes.Frames();
         Host.Run(1f);
         Assert.Equal("DressUp/SwimRing/swinring_3.png", baby.swimRing.sprite.texture.name);
     }

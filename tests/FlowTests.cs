@@ -84,15 +84,15 @@ public class FlowTests
         Reset();
         Prefab<IapPopUp>("IapPopUp");
         HomePageUIController u = Open("HomePage", Home).uiController;
-        u.btnSound.GetComponent<Toggle>().OnPointerClick(new PointerEventData());
+        Press(u.btnSound);
         Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
         Assert.Equal(0, AudioListener.volume);
-        Click(u.btnShop);
-        Assert.NotNull(Scenes.Canvas.GetComponentInChildren<IapPopUp>());
-        Assert.Contains("OpenURL https://www.game-studio.example/privacy/", Output(() => Click(u.btnPrivacy)));
+        Press(u.btnShop);
+        Assert.NotNull(Popup<IapPopUp>());
+        Assert.Contains("OpenURL https://www.game-studio.example/privacy/", Output(() => Press(u.btnPrivacy)));
         Host.Key(KeyCode.Escape); Frames();
         Host.Key(KeyCode.Escape); Frames();
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<ConfirmPopUpController>());
+        Assert.NotNull(Popup<ConfirmPopUpController>());
         Assert.Contains("Quit", Output(ConfirmPopUpController.instance.OnClickYes));
     }
 
@@ -106,7 +106,7 @@ public class FlowTests
         Add<DOTweenAnimation>("ButtonPlay", b);
         p.playParticle = Add<ParticleSystem>("Particle", b);
         Frames();
-        p.OnPointerClick(new PointerEventData());
+        Press(p);
         Assert.False(b.GetComponent<Button>().interactable);
         Assert.True(p.playParticle.isPlaying);
         Host.Run(1.5f); Assert.NotEqual("Comic1Page", Active);
@@ -131,10 +131,10 @@ public class FlowTests
         Prefab<Loading>("Loading").delay = 1;
         Func<int> babies = Loads("Babies");
         StoryPageManager s = Open("StoryPage", Story);
-        Click(s.skipBtn);
+        Press(s.skipBtn);
         Assert.True(Loading.current == null);
         Host.Run(1.1f);
-        Click(s.skipBtn);
+        Press(s.skipBtn);
         Assert.True(Loading.current != null);
         Host.Run(3); Assert.Equal("Babies", Active);
         Assert.Equal(1, babies());
@@ -163,7 +163,7 @@ public class FlowTests
         Prefab<IapPopUp>("MiniIapPopup");
         BabiesController c = Open("Babies", Babies);
         Tap(c.view.babyList[0]);
-        IapPopUp pop = Scenes.Canvas.GetComponentInChildren<IapPopUp>();
+        IapPopUp pop = Popup<IapPopUp>();
         Assert.Equal(IapPopUp.IapShopType.Full_Caracters, pop.shopType);
         pop.OnClickVideo();
         pop.OnClickBuy();
@@ -185,15 +185,15 @@ public class FlowTests
     {
         Reset();
         BabiesUi u = Open("Babies", Babies).ui;
-        Click(u.btnMenu);
+        Press(u.btnMenu);
         Host.Run(1.1f);
-        Click(u.btnMusic);
+        Press(u.btnMusic);
         Host.Run(0.6f); Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
         Assert.Equal(0, AudioListener.volume);
         Assert.True(u.btnMusicOff.gameObject.activeSelf && !u.btnMusic.gameObject.activeSelf);
-        Click(u.btnHome);
+        Press(u.btnHome);
         Host.Run(0.6f);
-        Scenes.Canvas.GetComponentInChildren<BackMapAlertPopController>().OnClickYes();
+        Popup<BackMapAlertPopController>().OnClickYes();
         Host.Run(0.1f); Assert.Equal("HomePage", Active);
     }
 
@@ -252,12 +252,12 @@ public class FlowTests
         G.sLv = 0;
         PlayerPrefs.SetInt("rateUs", 6);
         Open("Map", Map);
-        RateUsPopUp r = Scenes.Canvas.GetComponentInChildren<RateUsPopUp>();
+        RateUsPopUp r = Popup<RateUsPopUp>();
         Assert.Equal(0, PlayerPrefs.GetInt("rateUs", 0));
         Output(r.OnClickRate);
         PlayerPrefs.SetInt("rateUs", 6);
         Go("Map");
-        Assert.Null(Scenes.Canvas.GetComponentInChildren<RateUsPopUp>());
+        Assert.Null(Popup<RateUsPopUp>());
         Assert.Equal(6, PlayerPrefs.GetInt("rateUs", 0));
     }
 
@@ -269,20 +269,19 @@ public class FlowTests
     {
         Reset();
         new Action[] { U.SaveUnlockFullVersion, U.SaveUnlockAllContent, U.SaveUnlockAllLevel }[product]();
-        var iap = UIToolIconButton.LockType.Iap;
-        Assert.Equal(decora, U.GetSideIconUnlockStatusByUi(Icon("a", iap)));
-        Assert.Equal(levelIcon, U.GetSideIconUnlockStatusByUi(Icon("b", iap, IapPopUp.IapShopType.Full_Level)));
+        Assert.Equal(decora, U.GetSideIconUnlockStatusByUi(Lock(Icon("a"))));
+        Assert.Equal(levelIcon, U.GetSideIconUnlockStatusByUi(Lock(Icon("b"), shop: IapPopUp.IapShopType.Full_Level)));
         Assert.Equal(levels, U.GetMapSceneUnlockStatus(UnlockManager.Level4));
         Assert.Equal(levels, U.GetFoodContentUnlockStatus("food_1"));
         Assert.Equal(product == 0, U.GetUnlockAllCaracters() && U.GetCaracterUnlockStatus(babies[0]) && U.GetUnlockFullVersion() &&
-            U.GetSideIconUnlockStatusByUi(Icon("c", iap, IapPopUp.IapShopType.Full_Caracters)));
+            U.GetSideIconUnlockStatusByUi(Lock(Icon("c"), shop: IapPopUp.IapShopType.Full_Caracters)));
     }
 
     [Fact]
     public void VideoUnlocksLast24Hours_MapLevelOnlyRises()
     {
         Reset();
-        UIToolIconButton video = Icon("hat_1", UIToolIconButton.LockType.Video), iap = Icon("hat_2", UIToolIconButton.LockType.Iap);
+        UIToolIconButton video = Lock(Icon("hat_1"), UIToolIconButton.LockType.Video), iap = Lock(Icon("hat_2"));
         U.SaveSideIconUnlockByUi(iap);
         Assert.False(U.GetSideIconUnlockStatusByUi(iap));
         foreach (double h in new[] { 23.5, 24.5 })
@@ -304,21 +303,21 @@ public class FlowTests
         Reset();
         Prefab<IapPopUp>("MiniIapPopup");
         Prefab<IapPopUp>("IapPopUp");
-        UIToolIconButton video = Icon("hat_1", UIToolIconButton.LockType.Video, IapPopUp.IapShopType.Full_Level);
-        UIToolIconButton iap = Icon("hat_2", UIToolIconButton.LockType.Iap);
+        UIToolIconButton video = Lock(Icon("hat_1"), UIToolIconButton.LockType.Video, IapPopUp.IapShopType.Full_Level);
+        UIToolIconButton iap = Lock(Icon("hat_2"));
         int clicks = 0;
         video.onClickEvent.AddListener(() => clicks++);
         Frames(); Assert.NotNull(video.transform.Find("lockImg"));
-        iap.OnPointerClick(new BaseEventData());
+        Press(iap);
         Assert.NotNull(Scenes.Canvas.Find("IapPopUp(Clone)"));
-        video.OnPointerClick(new BaseEventData());
+        Press(video);
         Assert.Equal(IapPopUp.IapShopType.Full_Level, Scenes.Canvas.Find("MiniIapPopup(Clone)").GetComponent<IapPopUp>().shopType);
         Assert.Equal(0, clicks);
         PluginManager.Instance.VideoWatched("hat_1");
         Frames(); Assert.Null(video.transform.Find("lockImg"));
-        video.OnPointerClick(new BaseEventData());
+        Press(video);
         Assert.Equal(1, clicks);
-        UIToolIconButton again = Icon("hat_1", UIToolIconButton.LockType.Video);
+        UIToolIconButton again = Lock(Icon("hat_1"), UIToolIconButton.LockType.Video);
         Frames(); Assert.Null(again.transform.Find("lockImg"));
     }
 

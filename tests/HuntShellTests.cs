@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -14,10 +13,6 @@ public class HuntShellTests
         foreach (Vector3 p in to) Scenes.Drag(v.rake.transform.position, p);
     }
 
-    static void Finish(HuntShellUi u) => u.buttonFinish.OnPointerClick(new PointerEventData());
-
-    static void Press(GameObject icon) => icon.GetComponent<ToolIconButton>().OnPointerClick(new PointerEventData());
-
     [Fact]
     public void RakeBagChoosePlaceFiveAndFinishToMap()
     {
@@ -28,13 +23,12 @@ public class HuntShellTests
         HuntShellUi u = c.ui;
         Assert.Equal("blackgirl_stand(Clone)", v.babyTrans.GetChild(0).name);
         Assert.True(u.picIconsList[1].transform.Find("lockImg"));
-        Assert.Single(Object.FindObjectsOfType<IapPopUp>());
+        Assert.NotNull(Scenes.Popup<IapPopUp>());
         PluginManager.Instance.PurchaseDelivered(UnlockManager.all_level, false);
         Scenes.Frames();
         Assert.False(u.picIconsList[1].transform.Find("lockImg"));
-        Assert.Empty(Object.FindObjectsOfType<IapPopUp>());
-        Object.FindObjectsOfType<GameTipAlertPopController>().Single().OnClickClose();
-        Host.Run(1);
+        Assert.Null(Scenes.Popup<IapPopUp>());
+        Scenes.CloseTip(1);
         Assert.Equal(v.rakeShowPos, v.rake.transform.localPosition);
 
         // Two thirds of row 0 wiped: its shells 0 and 1 (and sand2) show, nothing else yet.
@@ -52,22 +46,22 @@ public class HuntShellTests
         Host.Run(5.5f);
         Assert.Equal(new Vector3(-11.3f, 0, 0), v.bgRight.transform.parent.localPosition);
 
-        Press(u.picIconsList[3]);
+        Scenes.Press(u.picIconsList[3]);
         Host.Run(1);
         Assert.Equal(4, v.picIndex);
         Assert.False(v.pic1.sprite);
-        Press(u.picIconsList[1]);
+        Scenes.Press(u.picIconsList[1]);
         Host.Run(1);
         Assert.Equal(2, v.picIndex);
         Assert.True(u.buttonFinish.enabled);
-        Finish(u);
-        Finish(u);
+        Scenes.Press(u.buttonFinish);
+        Scenes.Press(u.buttonFinish);
         Host.Run(2);
         Assert.True(v.m_isPart2);
         Assert.True(u.shellIconsList[0].activeSelf);
         Assert.Equal("HuntShell", SceneManager.GetActiveScene().name);
 
-        foreach (GameObject icon in u.shellIconsList) { Press(icon); Host.Run(1); }
+        foreach (GameObject icon in u.shellIconsList) { Scenes.Press(icon); Host.Run(1); }
         Assert.Equal(6, Object.FindObjectsOfType<HuntConllider>().Length);
         // Off cc1 (not this picture's) it stays; off cc2 it is removed.
         Scenes.Drag(Vector3.zero, new Vector3(1.5f, 0, 0));
@@ -76,11 +70,7 @@ public class HuntShellTests
         Scenes.Frames();
         Assert.Equal(5, Object.FindObjectsOfType<HuntConllider>().Length);
         Host.Run(1.5f);
-        Finish(u);
-        Host.Run(1);
-        Assert.Equal(3, PlayerPrefs.GetInt("rateUs"));
-        Assert.Equal(5, PlayerPrefs.GetInt("lvCompelete"));
-        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Scenes.FinishToMap(u.buttonFinish, 1, 5, 3);
     }
 
     [Fact]
@@ -91,19 +81,15 @@ public class HuntShellTests
         Assert.Equal(3, GameManager.Instance.curBabyId);
         Assert.Equal("whiteboy_stand(Clone)", c.view.babyTrans.GetChild(0).name);
         Assert.Equal("dailycare1.0_noncore_baby_treasurehunt", ModuleManager.Instance.currentModule);
-        IapPopUp pop = Object.FindObjectsOfType<IapPopUp>().Single();
+        IapPopUp pop = Scenes.Popup<IapPopUp>();
         pop.OnClickBuy();
         pop.OnClickVideo();
         PluginManager.Instance.VideoWatched("Dressup");
         Host.Run(1);
         Assert.True(pop);
-        Assert.Empty(Object.FindObjectsOfType<GameTipAlertPopController>());
+        Assert.Null(Scenes.Popup<GameTipAlertPopController>());
         Assert.Equal(0, PlayerPrefs.GetInt("HuntShell"));
-        PluginManager.Instance.VideoWatched("HuntShell");
-        Scenes.Frames();
-        Assert.False(pop);
-        Assert.Equal(1, PlayerPrefs.GetInt("HuntShell"));
-        Assert.Single(Object.FindObjectsOfType<GameTipAlertPopController>());
+        Scenes.WatchLevelVideo(pop, "HuntShell");
     }
 
     [Fact]
@@ -112,8 +98,7 @@ public class HuntShellTests
         Scenes.Reset();
         PlayerPrefs.SetInt("HuntShell", 1);
         HuntShellController c = Scenes.OpenHunt(1);
-        Object.FindObjectsOfType<GameTipAlertPopController>().Single().OnClickClose();
-        Host.Run(1.5f);
+        Scenes.CloseTip(1.5f);
         RectTransform bar = (RectTransform)c.ui.AnchorTop.Find("Progress/Bar");
         foreach (float p in new[] { 0.5f, 0.4f })
         {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class IceCarTests
@@ -8,24 +6,20 @@ public class IceCarTests
     static IceCarController C => IceCarController.Instance;
     static IceCarView V => C.view;
 
-    static T Popup<T>() where T : Component => GameObject.FindGameObjectWithTag("Canvas").GetComponentInChildren<T>();
-
     static Vector3 Range(int n) => V.triggerRangeList[n - 1].transform.position;
 
     /// <summary>The map opens the level for baby 1; the story runs until the scene lock asks.</summary>
     static void Open(bool unlocked)
     {
         if (unlocked) UnlockManager.instance.SaveMapSceneUnlocked("IceCar");
-        Scenes.IceCar();
-        GameManager.Instance.curBabyId = 1;
-        Loading.Create("IceCar");
+        Scenes.OpenIceCar(1);
         Host.Run(8);
     }
 
     static void Finish()
     {
         Assert.True(C.ui.buttonFinish.enabled);
-        C.ui.buttonFinish.OnPointerClick(new PointerEventData());
+        Scenes.Press(C.ui.buttonFinish);
         Host.Run(1.6f);
     }
 
@@ -48,8 +42,8 @@ public class IceCarTests
         Scenes.Reset();
         Open(false);
         PluginManager.Instance.VideoWatched("IceCar");
-        Scenes.Frames(1);
-        Popup<GameTipAlertPopController>().OnClickClose();
+        Scenes.Frames();
+        Scenes.CloseTip();
         Assert.Equal(IceCarState.step1IceCream, C.m_curState);
         Steps(5);
         Host.Run(9);
@@ -65,10 +59,8 @@ public class IceCarTests
         Host.Run(3);
         Assert.True(V.psIce.isPlaying);
         Assert.Equal(150, C.ui.kd.anchoredPosition.x, 1);
-        Finish();
-        Assert.Equal(4, PlayerPrefs.GetInt("lvCompelete", 0));
-        Assert.Equal(1, PlayerPrefs.GetInt("rateUs", 0));
-        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Assert.True(C.ui.buttonFinish.enabled);
+        Scenes.FinishToMap(C.ui.buttonFinish, 1.6f, 4, 1);
     }
 
     [Fact]
@@ -77,21 +69,21 @@ public class IceCarTests
         Scenes.Reset();
         Open(false);
         Assert.Equal("dailycare1.0_noncore_baby_icecream", ModuleManager.Instance.currentModule);
-        IapPopUp pop = Popup<IapPopUp>();
+        IapPopUp pop = Scenes.Popup<IapPopUp>();
         Assert.Equal(IapPopUp.IapShopType.Full_Level, pop.shopType);
         pop.OnClickVideo();
         pop.OnClickBuy();
         Scenes.Tap(GameObject.Find("IceCream_1"));
         Host.Run(1);
         Assert.True(pop);
-        Assert.Null(Popup<GameTipAlertPopController>());
+        Assert.Null(Scenes.Popup<GameTipAlertPopController>());
         Assert.Equal(IceCarState.step0, C.m_curState);
         Assert.Equal(0, V.m_iceCreamClickCount);
         PluginManager.Instance.PurchaseDelivered(UnlockManager.all_level, false);
-        Scenes.Frames(1);
+        Scenes.Frames();
         Assert.False(pop);
         Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("IceCar"));
-        Popup<GameTipAlertPopController>().OnClickClose();
+        Scenes.CloseTip();
         Assert.Equal(IceCarState.step1IceCream, C.m_curState);
     }
 
@@ -105,7 +97,7 @@ public class IceCarTests
     {
         Scenes.Reset();
         Open(true);
-        Popup<GameTipAlertPopController>().OnClickClose();
+        Scenes.CloseTip();
         for (int i = 0; i < scoops; i++) Scenes.Tap(GameObject.Find("IceCream_1"));
         Host.Run(2);
         Finish();
@@ -126,7 +118,7 @@ public class IceCarTests
     {
         Scenes.Reset();
         Open(true);
-        Popup<GameTipAlertPopController>().OnClickClose();
+        Scenes.CloseTip();
         Steps(2);
         Transform fruit = V.furitList[0].transform;
         Vector3 rest = fruit.position;

@@ -8,7 +8,7 @@ public class PlayTests
 {
     // One press on the pump's handle through these heights in the pump's space.
     static void Pump(SpriteRenderer up, params float[] ys) =>
-        Scenes.Stroke(ys.Select(y => up.transform.parent.TransformPoint(new Vector3(-0.163f, y, 0))).ToArray());
+        Scenes.Drag(ys.Select(y => up.transform.parent.TransformPoint(new Vector3(-0.163f, y, 0))).ToArray());
 
     static string Anim(playView v) => v.babyTrans.GetChild(0).GetComponent<Animator>().playingState;
 
@@ -25,7 +25,7 @@ public class PlayTests
         PluginManager.Instance.PurchaseDelivered(UnlockManager.all_level, false); Scenes.Frames();
         Assert.False(v.part2Obj.transform.Find("lockImg"));
         Assert.False(u.firstContent.Find("BtnChair/lockImg"));
-        Object.FindObjectOfType<GameTipAlertPopController>().OnClickClose();
+        Scenes.CloseTip();
 
         // Ring: the valve aside, the pump onto it, strokes (jitter between 0.4 and 0.6 counts none), back, the pool, the baby.
         Scenes.Tap(v.part1Obj); Host.Run(3.2f);
@@ -42,7 +42,7 @@ public class PlayTests
         Scenes.Drag(v.babyTrans.position, At(v.part1Obj, "part1Collider")); Host.Run(2.5f);
         Assert.Equal(PlayState.part1End, c.m_curState);
         Assert.StartsWith("playwater_", Anim(v));
-        Scenes.Click(u.buttonFinish); Host.Run(5);
+        Scenes.Press(u.buttonFinish); Host.Run(5);
         Assert.Equal(PlayState.partOld, c.m_curState);
         Assert.False(u.buttonFinish.enabled);
 
@@ -52,11 +52,11 @@ public class PlayTests
         Pump(v.ballupPart, 0.35f, 1, 0.35f, 1, 0.35f, 1, 0.35f, 1, 0.35f, 1, 0.35f, 1); Host.Run(2.3f);
         Assert.True(u.AnchorTop.Find("Progress").gameObject.activeSelf);
         Vector3 b = v.ball.transform.position;
-        Scenes.Stroke(v.ToolTower.position, b + new Vector3(-0.8f, 0.3f), b + new Vector3(0.8f, 0.3f), b + new Vector3(0.8f, -0.3f), b + new Vector3(-0.8f, -0.3f)); Host.Run(3.5f);
+        Scenes.Drag(v.ToolTower.position, b + new Vector3(-0.8f, 0.3f), b + new Vector3(0.8f, 0.3f), b + new Vector3(0.8f, -0.3f), b + new Vector3(-0.8f, -0.3f)); Host.Run(3.5f);
         Scenes.Drag(v.babyTrans.position, At(v.part2Obj, "part2Collider")); Host.Run(2.5f);
         Assert.Equal(PlayState.part2End, c.m_curState);
         Assert.StartsWith("playball_", Anim(v));
-        Scenes.Click(u.buttonFinish); Host.Run(5);
+        Scenes.Press(u.buttonFinish); Host.Run(5);
         Assert.False(u.buttonFinish.enabled);
 
         // Sunbathing: restyle chair, umbrella and blanket, then the baby (a drop on another spot counts none); the third
@@ -64,12 +64,12 @@ public class PlayTests
         Scenes.Tap(v.part3Obj); Host.Run(3.2f);
         Assert.Equal(PlayState.part3, c.m_curState);
         foreach (string k in new[] { "BtnChair", "chair_2", "BtnUmbrella", "umbrella_2", "BtnBlanket", "blanket_2" })
-            Scenes.Press(GameObject.Find(k));
+            Scenes.Press(k);
         Host.Run(1.5f);
         Assert.Equal("Play/chair/chair_2.png", v.chair.sprite.texture.name);
         Assert.Equal("Play/umbrella/beach_umbrella_2.png", v.umbrella.sprite.texture.name);
         Assert.Equal("Play/blanket/blanket_2.png", v.blanket.sprite.texture.name);
-        Scenes.Click(u.buttonFinish); Host.Run(2.7f);
+        Scenes.Press(u.buttonFinish); Host.Run(2.7f);
         Scenes.Drag(v.babyTrans.position, At(v.part1Obj, "part1Collider")); Host.Run(1.2f);
         Assert.Equal(PlayState.part3, c.m_curState);
         Scenes.Drag(v.babyTrans.position, At(v.part3Obj, "part3Collider")); Host.Run(2.5f);
@@ -78,9 +78,9 @@ public class PlayTests
         Assert.Equal(150, u.kd.anchoredPosition.x);
 
         // Back on the overview the finish shows after three spots; it plays the ending, then the map.
-        Scenes.Click(u.buttonFinish); Host.Run(5);
+        Scenes.Press(u.buttonFinish); Host.Run(5);
         Assert.Equal(PlayState.partOld, c.m_curState);
-        Scenes.Click(u.buttonFinish); Host.Run(3);
+        Scenes.Press(u.buttonFinish); Host.Run(3);
         Assert.Equal(3, PlayerPrefs.GetInt("rateUs", 0));
         Assert.Equal(6, PlayerPrefs.GetInt("lvCompelete", 0));
         Host.Run(11);
@@ -94,27 +94,25 @@ public class PlayTests
         Scenes.Prefab<IapPopUp>("IapPopUp");
         playController c = Scenes.OpenPlay(0);
         Assert.Equal("whiteboy_selectpage(Clone)", c.view.babyTrans.GetChild(0).name);
-        IapPopUp pop = Object.FindObjectOfType<IapPopUp>();
+        IapPopUp pop = Scenes.Popup<IapPopUp>();
         Assert.Equal(IapPopUp.IapShopType.Full_Level, pop.shopType);
-        Assert.Null(Object.FindObjectOfType<GameTipAlertPopController>());
+        Assert.Null(Scenes.Popup<GameTipAlertPopController>());
         pop.OnClickVideo();
         Scenes.Tap(c.view.part3Obj); Host.Run(3.2f);
         Assert.True(pop);
         Assert.Equal(PlayState.partCur, c.m_curState);
 
-        PluginManager.Instance.VideoWatched("Play"); Scenes.Frames();
-        Assert.False(pop);
-        Assert.Equal(1, PlayerPrefs.GetInt("Play", 0));
-        Object.FindObjectOfType<GameTipAlertPopController>().OnClickClose();
+        Scenes.WatchLevelVideo(pop, "Play");
+        Scenes.CloseTip();
 
         // The video opened the scene only: the locked ball spot opens the shop instead of the zoom.
         Scenes.Tap(c.view.part2Obj); Host.Run(3.2f);
-        Assert.Equal("IapPopUp(Clone)", Object.FindObjectOfType<IapPopUp>().name);
+        Assert.Equal("IapPopUp(Clone)", Scenes.Popup<IapPopUp>().name);
         Assert.Equal(PlayState.partCur, c.m_curState);
 
         // Saved, the scene opens at once next time.
         Scenes.Go("Play");
-        Assert.Null(Object.FindObjectOfType<IapPopUp>());
-        Assert.True(Object.FindObjectOfType<GameTipAlertPopController>());
+        Assert.Null(Scenes.Popup<IapPopUp>());
+        Assert.True(Scenes.Popup<GameTipAlertPopController>());
     }
 }

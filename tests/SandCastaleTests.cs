@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SandCastaleTests
@@ -12,18 +11,16 @@ public class SandCastaleTests
     static void Open()
     {
         Scenes.Reset();
-        GameManager.Instance.curBabyId = 4;
-        Scenes.OnLoad("SandCastale", Scenes.SandCastale);
-        Loading.Create("SandCastale");
+        Scenes.OpenLevel("SandCastale", 4, Scenes.SandCastale);
         Host.Run(1);
     }
 
     // The scene on its own (no Loading), for the rules.
     static void Build() { Scenes.Reset(); GameManager.Instance.curBabyId = 1; Scenes.SandCastale(); Host.Run(1); }
 
-    static void Click(params string[] icons)
+    static void PressIcons(params string[] icons)
     {
-        foreach (string icon in icons) { Scenes.SandIcons[icon].OnPointerClick(null); Host.Run(1); }
+        foreach (string icon in icons) { Scenes.Press(Scenes.SandIcons[icon]); Host.Run(1); }
     }
 
     static void Touch(Vector2 screen, TouchPhase phase, int frames = 1) { Host.Touch(screen, phase); Scenes.Frames(frames); }
@@ -34,7 +31,7 @@ public class SandCastaleTests
     // Finish the bucket pick, three scoops into the bucket, water it, turn it over and lift it off.
     static void Tier(SpriteRenderer[] piles, GameObject range, SpriteRenderer head)
     {
-        C.ui.buttonFinish.OnPointerClick(null);
+        Scenes.Press(C.ui.buttonFinish);
         Host.Run(1.5f);
         foreach (SpriteRenderer pile in piles)
         {
@@ -59,42 +56,35 @@ public class SandCastaleTests
         PluginManager.Instance.PurchaseDelivered(UnlockManager.all_level, false);
         Host.Frame();
         Assert.Null(Scenes.SandIcons["Cat2"].transform.Find("lockImg"));
-        Object.FindObjectOfType<GameTipAlertPopController>().OnClickClose();
+        Scenes.CloseTip();
         Assert.Equal(SandCastaleState.pileBottomSand, C.m_curState);
         Host.Run(2.5f);
-        Click("Cat0", "Pot_3");
+        PressIcons("Cat0", "Pot_3");
         Tier(new[] { V.bigSand1, V.bigSand2, V.bigSand3 }, V.bigRangeObj, V.bottomPotHead180);
         Assert.Equal(SandCastaleState.pileTopSand, C.m_curState);
-        Click("Cat1", "Pot_5");
+        PressIcons("Cat1", "Pot_5");
         Tier(new[] { V.smallSand1, V.smallSand2, V.smallSand3 }, V.smallRangeObj, V.topPotHead180);
         // The top tier lands by both picks: bottom 3 and top 5.
         Assert.True(V.topPotHead.transform.parent.localPosition == new Vector3(-0.03f, -0.16f, 0));
         Assert.Equal(SandCastaleState.decorate, C.m_curState);
-        Click("Cat2", "Door_1", "Cat3", "Window_2", "Cat4", "Shell_3");
+        PressIcons("Cat2", "Door_1", "Cat3", "Window_2", "Cat4", "Shell_3");
         Assert.Equal(SandCastaleState.finish, C.m_curState);
         Host.Run(1.5f);
-        C.ui.buttonFinish.OnPointerClick(null);
-        Host.Run(2);
-        Assert.Equal(3, PlayerPrefs.GetInt("lvCompelete"));
-        Assert.Equal(3, PlayerPrefs.GetInt("rateUs"));
-        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Scenes.FinishToMap(C.ui.buttonFinish, 2, 3, 3);
     }
 
     [Fact]
     public void LockedLevelWaitsForTheVideo()
     {
         Open();
-        IapPopUp pop = Object.FindObjectOfType<IapPopUp>();
+        IapPopUp pop = Scenes.Popup<IapPopUp>();
         pop.OnClickVideo();
         Host.Run(3);
         Assert.True(pop);
-        Assert.Null(Object.FindObjectOfType<GameTipAlertPopController>());
+        Assert.Null(Scenes.Popup<GameTipAlertPopController>());
         Assert.Equal(SandCastaleState.preLoad, C.m_curState);
-        PluginManager.Instance.VideoWatched("SandCastale");
-        Host.Frame();
-        Assert.False(pop);
-        Assert.Equal(1, PlayerPrefs.GetInt("SandCastale"));
-        Object.FindObjectOfType<GameTipAlertPopController>().OnClickClose();
+        Scenes.WatchLevelVideo(pop, "SandCastale");
+        Scenes.CloseTip();
         Assert.Equal(SandCastaleState.pileBottomSand, C.m_curState);
     }
 
@@ -150,7 +140,7 @@ public class SandCastaleTests
         Build();
         C.ChangeState(SandCastaleState.decorate);
         Host.Run(2);
-        Click("Door_1", "Door_1");
+        PressIcons("Door_1", "Door_1");
         Assert.Equal(SandCastaleState.decorate, C.m_curState);
         Transform first = V.door.transform.parent.GetChild(5), second = V.door.transform.parent.GetChild(6);
         Scenes.Drag(second.position, new Vector3(2, 1));

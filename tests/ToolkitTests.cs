@@ -104,7 +104,7 @@ public class ToolkitTests
             Assert.Equal(new[] { "0,0", "0,1", "0,2" }, about);
             Assert.Equal(0.5f, progress[progress.Count - 1], 3);
             Assert.Equal(0, completed);
-            Scenes.Drag(new Vector3(3, 0, 0), new Vector3(-3, -1, 0), 20);
+            Scenes.Drag(new Vector3(3, 0, 0), new Vector3(0, -0.5f, 0), new Vector3(-3, -1, 0));
             Scenes.Drag(new Vector3(-3, -1, 0), new Vector3(3, -1, 0));
             Assert.Equal(progress.OrderBy(p => p), progress);
             Assert.Equal(1f, progress[progress.Count - 1]);

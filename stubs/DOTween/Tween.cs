@@ -6,7 +6,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
     public delegate void DOSetter<in T>(T pNewValue);
-    public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack }
+    public enum Ease { Linear, InSine, OutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack }
     public enum LoopType { Restart, Yoyo }
 
     public abstract class Tween
@@ -88,27 +88,18 @@ namespace DG.Tweening
 
         static float Evaluate(Ease e, float t)
         {
-            const double s = 1.70158, s2 = s * 1.525;
+            const double s = 1.70158;
             double x = t;
             switch (e)
             {
                 case Ease.Linear: return t;
                 case Ease.InSine: return (float)(1 - Math.Cos(x * Math.PI / 2));
-                case Ease.OutSine: return (float)Math.Sin(x * Math.PI / 2);
-                case Ease.InOutSine: return (float)(0.5 - 0.5 * Math.Cos(x * Math.PI));
-                case Ease.InQuad: return t * t;
-                case Ease.OutQuad: return t * (2 - t);
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : -2 * t * t + 4 * t - 1;
                 case Ease.InCubic: return t * t * t;
                 case Ease.OutCubic: x -= 1; return (float)(x * x * x + 1);
                 case Ease.InOutCubic: return t < 0.5f ? 4 * t * t * t : (float)(0.5 * Math.Pow(2 * x - 2, 3) + 1);
                 case Ease.InBack: return (float)(x * x * ((s + 1) * x - s));
                 case Ease.OutBack: x -= 1; return (float)(x * x * ((s + 1) * x + s) + 1);
-                default:
-                    x *= 2;
-                    if (x < 1) return (float)(0.5 * x * x * ((s2 + 1) * x - s2));
-                    x -= 2;
-                    return (float)(0.5 * (x * x * ((s2 + 1) * x + s2) + 2));
+                default: return t * (2 - t); // OutQuad
             }
         }
     }

@@ -13,10 +13,8 @@ public class PluginManager
 
     public void QuitGame() => UnityEngine.Application.Quit();
 
-    // The store answers unpaid: nothing is delivered.
     public void Purchase(string productId) { }
 
-    // No video is ever watched.
     public void ShowRewardedVideo(string id) { }
 
     // The calls the native plugin would make; only a test's own call makes them.

@@ -8,7 +8,7 @@ namespace UnityEngine
         static readonly Dictionary<(string, string), object> statics = new Dictionary<(string, string), object>();
         readonly string className;
 
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className) { this.className = className; }
 
         public T GetStatic<T>(string fieldName) => statics.TryGetValue((className, fieldName), out object v) ? (T)v : default;
         public void SetStatic<T>(string fieldName, T val) => statics[(className, fieldName)] = val;

@@ -24,5 +24,5 @@ namespace UnityEngine
         public SpaceAttribute(float height = 8) { }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
 }

@@ -13,16 +13,11 @@ namespace UnityEngine
         public GameObject gameObject => m_go;
         public Transform transform => m_go.m_transform;
         public override string name { get => m_go.name; set => m_go.name = value; }
-        public string tag { get => m_go.tag; set => m_go.tag = value; }
-        public bool CompareTag(string t) => m_go.tag == t;
 
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public T[] GetComponents<T>() => m_go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            m_go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_go.SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_go.SendMessage(methodName, value, options);
 
         internal override void Kill()
         {
@@ -106,23 +101,11 @@ namespace UnityEngine
             }
             return Coroutine.Start(this, routine);
         }
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.routine == routine) c.done = true;
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.done = true;
         }
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.now + time));
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.b == this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.b == this && i.m == methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

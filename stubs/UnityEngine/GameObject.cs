@@ -10,17 +10,12 @@ namespace UnityEngine
         internal Transform m_transform;
         internal bool m_active = true, keep, dying;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
             m_transform = new Transform { m_go = this };
             comps.Add(m_transform);
             Engine.objects.Add(this);
-        }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
         }
 
         public GameObject gameObject => this;
@@ -30,7 +25,6 @@ namespace UnityEngine
         public bool activeSelf => m_active;
         public bool activeInHierarchy => !asset && Active;
         internal bool Active => m_active && (m_transform.m_parent is null || m_transform.m_parent.m_go.Active);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -119,24 +113,14 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] a = FindGameObjectsWithTag(tag);
-            return a.Length > 0 ? a[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.objects.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray();
+        public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.Find(g => g.tag == tag && g.activeInHierarchy);
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool found = false;
             if (activeInHierarchy)
                 foreach (Component c in comps.ToArray())
-                    if (c is MonoBehaviour b && b) found |= b.Call(methodName, value, out _);
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                    if (c is MonoBehaviour b && b) b.Call(methodName, value, out _);
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         internal override void Kill()
         {

@@ -10,14 +10,12 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { set => Application.platform = value; }
 
-        // One frame: time, input, Start, Update, coroutines and Invoke, LateUpdate, tweens, triggers, destroys, scene load.
+        // One frame: time, input, Start, Update, coroutines and Invoke, tweens, triggers, destroys, scene load.
         public static void Frame(float dt = 1 / 60f)
         {
             if (quitRequested) return;
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
-            Time.deltaTime = dt * Time.timeScale;
-            Time.now += Time.deltaTime;
+            Time.now += dt;
             Engine.inFrame = true;
             try
             {
@@ -40,8 +38,7 @@ namespace UnityEngine
                     Engine.invokes.Remove(i);
                     if (i.b) i.b.Call(i.m);
                 }
-                Engine.Each("LateUpdate");
-                DG.Tweening.TweenRunner.Tick(Time.deltaTime);
+                DG.Tweening.TweenRunner.Tick(dt);
                 Physics2D.Step();
                 for (List<(Object o, double t)> due; (due = Engine.destroys.FindAll(d => d.t <= Time.now + 1e-5)).Count > 0;)
                 {
@@ -99,16 +96,14 @@ namespace UnityEngine
             Engine.invokes.Clear();
             Engine.destroys.Clear();
             Engine.inFrame = quitRequested = false;
-            Time.now = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.now = 0;
             Time.frameCount = 0;
-            Time.timeScale = 1;
             SceneManager.Reset();
             Resources.Reset();
             PlayerPrefs.Reset();
             Application.Reset();
             Input.Reset();
             AudioListener.volume = 1;
-            Physics2D.queriesHitTriggers = true;
             AndroidJavaObject.ClearStatics();
             DG.Tweening.TweenRunner.Clear();
             global::PluginManager.ResetInstance();
@@ -119,11 +114,8 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now;
+        internal static int frameCount;
         public static float time => (float)now;
-        public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float timeScale { get; set; } = 1;
-        public static int frameCount { get; internal set; }
     }
 
     // The engine's state: scene objects (not assets) in creation order, behaviours, coroutines, timers.
@@ -141,7 +133,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in behaviours.ToArray()) if (b.started && b.live && b) b.Call(method);
         }
 
-        // Awake once, then OnEnable when enabled, for a behaviour on an active object.
         internal static void Wake(MonoBehaviour b)
         {
             if (!b || !b.gameObject.activeInHierarchy) return;

@@ -5,13 +5,11 @@ namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -31,7 +29,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && touchCount > 0 && finger.phase < TouchPhase.Ended;
         public static bool GetMouseButtonUp(int button) => button == 0 && touchCount > 0 && finger.phase >= TouchPhase.Ended;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
 
         // Host side: the finger as the next frame sees it (the last feed before the frame wins).
         internal static void Feed(Vector2 pos, TouchPhase phase) => fed = new Touch { position = pos, phase = phase };
@@ -45,16 +42,11 @@ namespace UnityEngine
             bool down = touchCount > 0 && finger.phase < TouchPhase.Ended;
             if (fed is Touch t)
             {
-                t.deltaPosition = t.phase == TouchPhase.Began ? Vector2.zero : t.position - finger.position;
                 finger = t;
                 fed = null;
                 down = true;
             }
-            else if (down)
-            {
-                finger.phase = TouchPhase.Stationary;
-                finger.deltaPosition = Vector2.zero;
-            }
+            else if (down) finger.phase = TouchPhase.Stationary;
             current = down ? new[] { finger } : new Touch[0];
         }
 

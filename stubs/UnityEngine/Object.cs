@@ -52,11 +52,6 @@ namespace UnityEngine
                 }
             return r.ToArray();
         }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] a = FindObjectsOfType<T>();
-            return a.Length > 0 ? a[0] : null;
-        }
 
         public static T Instantiate<T>(T original) where T : Object
         {

@@ -70,40 +70,24 @@ namespace UnityEngine
 
     public sealed class PolygonCollider2D : Collider2D
     {
-        Vector2[][] paths = { Square(new Vector2(-0.5f, -0.5f), new Vector2(0.5f, 0.5f)) };
+        Vector2[] path = Square(new Vector2(-0.5f, -0.5f), new Vector2(0.5f, 0.5f));
 
         static Vector2[] Square(Vector2 lo, Vector2 hi) => new[] { lo, new Vector2(hi.x, lo.y), hi, new Vector2(lo.x, hi.y) };
 
-        public Vector2[] points { get => GetPath(0); set => SetPath(0, value); }
+        public Vector2[] points { get => (Vector2[])path.Clone(); set => path = (Vector2[])value.Clone(); }
 
-        public int pathCount
-        {
-            get => paths.Length;
-            set { Array.Resize(ref paths, value); for (int i = 0; i < value; i++) paths[i] ??= new Vector2[0]; }
-        }
-
-        public Vector2[] GetPath(int index) => (Vector2[])paths[index].Clone();
-
-        public void SetPath(int index, Vector2[] points)
-        {
-            paths = (Vector2[][])paths.Clone();
-            paths[index] = (Vector2[])points.Clone();
-        }
-
-        internal override Vector2[][] LocalPaths() => paths.Select(path => path.Select(p => p + offset).ToArray()).ToArray();
+        internal override Vector2[][] LocalPaths() => new[] { path.Select(p => p + offset).ToArray() };
 
         internal override void FitToSprite()
         {
-            if (SpriteBounds(out Bounds b)) paths = new[] { Square(b.min, b.max) };
+            if (SpriteBounds(out Bounds b)) path = Square(b.min, b.max);
         }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; set; }
-        public Vector2 point { get; set; }
         public float distance { get; set; }
-        public Transform transform => collider ? collider.transform : null;
     }
 
     public struct LayerMask
@@ -116,28 +100,23 @@ namespace UnityEngine
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        public static bool queriesHitTriggers { get; set; } = true;
-
         static IEnumerable<Collider2D> Live() => Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled);
-
-        static IEnumerable<Collider2D> Queried() => Live().Where(c => queriesHitTriggers || !c.isTrigger);
 
         public static Collider2D OverlapPoint(Vector2 point) => OverlapPointAll(point).FirstOrDefault();
 
-        public static Collider2D[] OverlapPointAll(Vector2 point) => Queried().Where(c => c.OverlapPoint(point)).ToArray();
+        public static Collider2D[] OverlapPointAll(Vector2 point) => Live().Where(c => c.OverlapPoint(point)).ToArray();
 
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
         {
             Vector2 d = direction.normalized;
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
-            foreach (Collider2D c in Queried())
+            foreach (Collider2D c in Live())
             {
                 Vector2[][] paths = c.WorldPaths();
                 float t = paths.Any(p => Geometry.Inside(p, origin)) ? 0
                     : d == Vector2.zero ? float.PositiveInfinity
                     : paths.SelectMany(p => p.Select((a, i) => Geometry.RayHit(origin, d, a, p[(i + 1) % p.Length]))).DefaultIfEmpty(float.PositiveInfinity).Min();
-                if (t <= distance && !float.IsPositiveInfinity(t))
-                    hits.Add(new RaycastHit2D { collider = c, point = origin + d * t, distance = t });
+                if (!float.IsPositiveInfinity(t)) hits.Add(new RaycastHit2D { collider = c, distance = t });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

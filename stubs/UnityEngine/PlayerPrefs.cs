@@ -13,7 +13,7 @@ namespace UnityEngine
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.txt");
 
-        // One line a key: type (i, f, s), key and value, escaped, tab separated.
+        // One line a key: type (i, s), key and value, escaped, tab separated.
         static Dictionary<string, object> Values
         {
             get
@@ -24,27 +24,22 @@ namespace UnityEngine
                     foreach (string[] p in File.ReadAllLines(FilePath).Select(l => l.Split('\t')).Where(p => p.Length == 3))
                     {
                         string v = Uri.UnescapeDataString(p[2]);
-                        values[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                            : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : v;
+                        values[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : v;
                     }
                 return values;
             }
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static string GetString(string key) => Values.TryGetValue(key, out object v) && v is string s ? s : "";
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value ?? "";
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllLines(FilePath, Values.Select(kv => (kv.Value is int ? "i\t" : kv.Value is float ? "f\t" : "s\t") +
+            File.WriteAllLines(FilePath, Values.Select(kv => (kv.Value is int ? "i\t" : "s\t") +
                 Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
         }
 

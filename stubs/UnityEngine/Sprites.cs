@@ -51,13 +51,11 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://") ? url.Substring(7) : null;
             if (path != null && File.Exists(path)) bytes = File.ReadAllBytes(path);
             else error = path == null ? "Unsupported URL " + url : "Couldn't open file " + path;
         }
 
-        public string url { get; }
         public bool isDone => true;
         public string error { get; }
         public byte[] bytes { get; } = new byte[0];
@@ -88,30 +86,13 @@ namespace UnityEngine
         Material shared;
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Material material { get => shared ??= new Material(); set => shared = value; }
-
-        internal virtual Bounds? LocalBounds => null;
-
-        // World box around the local bounds' corners (rotation and scale included).
-        public Bounds bounds
-        {
-            get
-            {
-                if (!(LocalBounds is Bounds b)) return new Bounds(transform.position, Vector3.zero);
-                Vector3 lo = b.min, hi = b.max;
-                return Bounds.Around(new[] { transform.TransformPoint(lo), transform.TransformPoint(new Vector3(hi.x, lo.y)),
-                    transform.TransformPoint(hi), transform.TransformPoint(new Vector3(lo.x, hi.y)) });
-            }
-        }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        internal override Bounds? LocalBounds => sprite ? sprite.bounds : null;
     }
 
     public sealed class SpriteMask : Renderer { }
@@ -126,12 +107,12 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public void Play(bool withChildren = true) => Set(withChildren, true);
-        public void Stop(bool withChildren = true) => Set(withChildren, false);
+        public void Play() => Set(true);
+        public void Stop() => Set(false);
 
-        void Set(bool withChildren, bool playing)
+        void Set(bool playing)
         {
-            foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.isPlaying = playing;
+            foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.isPlaying = playing;
         }
     }
 }

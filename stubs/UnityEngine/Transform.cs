@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { Self = 1 }
 
     public class Transform : Component
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
         public Vector3 lossyScale => m_parent is null ? ls : Mul(m_parent.lossyScale, ls);
 
         public Transform parent { get => m_parent; set => SetParent(value, true); }
-        public Transform root => m_parent is null ? this : m_parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -57,16 +56,12 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() => m_parent is null ? 0 : m_parent.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling()
         {
             if (m_parent is null) return;
-            List<Transform> l = m_parent.children;
-            l.Remove(this);
-            l.Insert(Math.Clamp(index, 0, l.Count), this);
+            m_parent.children.Remove(this);
+            m_parent.children.Insert(0, this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -81,17 +76,13 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { double[] w = World(); return Apply(w, d.x, d.y, d.z); }
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo)
+        public void Translate(Vector3 translation)
         {
-            Vector3 d = relativeTo == Space.Self ? TransformDirection(translation) : translation;
-            Vector3 p = position;
+            Vector3 d = TransformDirection(translation), p = position;
             position = new Vector3(p.x + d.x, p.y + d.y, p.z + d.z);
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo) =>
-            SetWorld(relativeTo == Space.Self ? M(World(), Rot(eulers)) : M(Rot(eulers), World()));
+        public void Rotate(Vector3 eulers, Space relativeTo) => SetWorld(M(World(), Rot(eulers)));
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             double l = Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
