@@ -122,7 +122,7 @@ public class DressUpTests
     public void LockedItemOpensShopUntilContentBought()
     {
         Scenes.Reset();
-        Resources.Load<IapPopUp>("IapPopUp");
+        Scenes.Prefab<IapPopUp>("IapPopUp");
         Scenes.OpenDressUp(2);
         Scenes.CloseTip(1);
         BodyPart baby = Scenes.DressedBaby();
