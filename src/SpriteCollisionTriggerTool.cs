@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Sits on a dragged tool. Each frame hoverCollider2D is the collider the tool is over (null when
+/// Sits on a dragged tool. Each frame it is dragged, hoverCollider2D is the collider the tool is over (null when
 /// none): one whose shape holds the tool's position, or whose box overlaps the box of the tool's
 /// own collider. The colliders of cols come first; any other live collider (not the tool's own or
 /// its children's) counts when none of cols is hovered (the pliers' cols hold the kelp, and they
@@ -25,13 +25,19 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
 
     void Update()
     {
+        // A resting tool hovers nothing: the scene is searched only while it is dragged.
+        SpriteDrag drag = GetComponent<SpriteDrag>();
+        if (drag && !drag.isDragging)
+        {
+            hoverCollider2D = null;
+            return;
+        }
         hoverCollider2D = Hover(cols);
         if (!hoverCollider2D)
         {
             hoverCollider2D = Hover(FindObjectsOfType<Collider2D>());
         }
-        SpriteDrag drag = GetComponent<SpriteDrag>();
-        if (hoverCollider2D && (!drag || drag.isDragging))
+        if (hoverCollider2D)
         {
             onTrigger.Invoke(this);
         }
