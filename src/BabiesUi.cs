@@ -46,6 +46,7 @@ public class BabiesUi : MonoBehaviour
         // button that is still moving.
         SetEnabled(btnShop.transform, false);
         SetEnabled(btnMusic.transform, false);
+        SetEnabled(btnMusicOff.transform, false);
         SetEnabled(btnRateus.transform, false);
         SetEnabled(btnHome.transform, false);
     }
@@ -60,6 +61,7 @@ public class BabiesUi : MonoBehaviour
         // a button that is now being shown.
         btnShop.DOKill(false);
         btnMusic.DOKill(false);
+        btnMusicOff.DOKill(false);
         btnRateus.DOKill(false);
         btnHome.DOKill(false);
         // Activates only the music button that matches the saved setting. The other buttons are
@@ -104,6 +106,7 @@ public class BabiesUi : MonoBehaviour
     {
         btnShop.DOKill(false);
         btnMusic.DOKill(false);
+        btnMusicOff.DOKill(false);
         btnRateus.DOKill(false);
         btnHome.DOKill(false);
 

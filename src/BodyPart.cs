@@ -91,15 +91,16 @@ public class BodyPart : MonoBehaviour
     }
 
     /// <summary>
-    /// The sprite reference is assigned, not duplicated, and the parent renderer's enabled state is
-    /// mirrored. Active state is copied even when the source has no sprite, so an empty source
-    /// hides the destination.
+    /// A runtime sprite is duplicated with its texture, so resetting either baby leaves the other's
+    /// look intact; a packed sprite is shared. The parent renderer's enabled state is mirrored.
+    /// Active state is copied even when the source has no sprite, so an empty source hides the
+    /// destination.
     /// </summary>
     private void SetSpriteFromSaved(SpriteRenderer dest, SpriteRenderer src)
     {
         if (dest && src && src.sprite)
         {
-            dest.sprite = src.sprite;
+            dest.sprite = src.sprite.packed ? src.sprite : Sprite.Create(Instantiate(src.sprite.texture), src.sprite.rect, Vector2.one * 0.5f);
             Renderer rdest = dest.transform.parent.GetComponent<Renderer>();
             Renderer rsrc = src.transform.parent.GetComponent<Renderer>();
             if (rdest && rsrc)

@@ -121,7 +121,8 @@ public class DressUpView : MonoBehaviour {
     }
     public void ChangeToy(GameObject go) {
         StopFlyIcon();
-        // Makes this flight use a half-size icon. The flag is cleared when the flight completes.
+        // Makes this flight use a half-size icon. The flag is cleared when the flight completes or
+        // is cancelled.
         m_isToyFly = true;
         FlyIcon(go, new Vector3(1.15f, -1.03f, 0f), baby.ChangeToy, null, toyParticle);
         CompleteDressUp();
@@ -191,6 +192,7 @@ public class DressUpView : MonoBehaviour {
             m_icon.DOKill();
             DestroyImmediate(m_icon.gameObject);
             m_icon = null;
+            m_isToyFly = false;
         }
     }
 

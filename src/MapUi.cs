@@ -45,6 +45,7 @@ public class MapUi : MonoBehaviour {
 
 		SetEnabled(btnShop.transform);
 		SetEnabled(btnMusic.transform);
+		SetEnabled(btnMusicOff.transform);
 		SetEnabled(btnRateus.transform);
 		SetEnabled(btnHome.transform);
 
@@ -58,6 +59,7 @@ public class MapUi : MonoBehaviour {
 		// wherever the buttons are now.
 		btnShop.DOKill();
 		btnMusic.DOKill();
+		btnMusicOff.DOKill();
 		btnRateus.DOKill();
 		btnHome.DOKill();
 		// Only one of the two music buttons is active, chosen from the saved setting. Both tween
@@ -81,6 +83,7 @@ public class MapUi : MonoBehaviour {
 	{
 		btnShop.DOKill();
 		btnMusic.DOKill();
+		btnMusicOff.DOKill();
 		btnRateus.DOKill();
 		btnHome.DOKill();
 		// At the end of the slide the button is hidden and disabled again, which gives the next

@@ -289,7 +289,7 @@ public class MapView : MonoBehaviour
             if (absXOffset > absYOffset)
             {
                 // Example: with fingerDistance 50, a drag from x 300 to 270 gives 30, which is not
-                // over 50, so the map goes to moveEndPos.
+                // over 50, so the map moves to neither end.
                 if (m_startFingerPos.x - m_endFingerPos.x > fingerDistance)
                 {
                     // Already at that end means no move, and swiping stays enabled.
@@ -300,7 +300,7 @@ public class MapView : MonoBehaviour
                         TargetMoveByFinger(moveStartPos);
                     }
                 }
-                else
+                else if (m_endFingerPos.x - m_startFingerPos.x > fingerDistance)
                 {
                     if (moveEndPos != moveTarget.localPosition)
                     {

@@ -92,9 +92,12 @@ public class DressUpTests
         BodyPart later = Object.Instantiate(prefab).GetComponentInChildren<BodyPart>();
         Scenes.Frames();
         Assert.Null(plain.hat.sprite);
-        Assert.Equal(url, later.hat.sprite.texture.name);
+        Assert.StartsWith(url, later.hat.sprite.texture.name);
         Assert.True(later.hat.gameObject.activeSelf);
         Assert.All(new[] { later.hair, later.whair1, later.whair2, later.wbow }.Where(h => h != null), h => Assert.False(h.activeSelf));
+        if (boy) later.ResetBoyHat(); else later.ResetGirlHat();
+        SpriteRenderer savedHat = ((GameObject)typeof(GameManager).GetField(slot).GetValue(g)).GetComponentInChildren<BodyPart>(true).hat;
+        Assert.True(savedHat.sprite && savedHat.sprite.texture);
     }
 
     [Fact]
