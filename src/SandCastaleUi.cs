@@ -325,7 +325,7 @@ public class SandCastaleUi : MonoBehaviour
 	{
 		SetArrowMoveX(doneArrow, false);
 		AudioManager.Instance.PlaySoundEffect("UI/button_common");
-		buttonFinish.transform.DOLocalMoveX(60, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
+		(buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
 			{
 				SandCastaleState state = SandCastaleController.Instance.m_curState;
 

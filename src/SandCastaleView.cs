@@ -621,7 +621,7 @@ public class SandCastaleView : MonoBehaviour
                     b2.gameObject.SetActive(true);
                 }
                 shovel.GetComponent<SpriteRenderer>().sortingOrder = 6;
-                shovel.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.5f);
+                shovel.transform.DOLocalRotate(Vector3.zero, 0.5f);
 
                 Vector3 oldPosV3 = m_oldShovelV3;
                 // With no grains left, the shovel flies off to shovelHidePos instead of returning
@@ -705,7 +705,7 @@ public class SandCastaleView : MonoBehaviour
             m_isHandRotate = false;
             handTrans.DOKill();
             handTrans.gameObject.SetActive(false);
-            Vector2 oPoint = Camera.main.ScreenToWorldPoint(targetObj.transform.position);
+            Vector2 oPoint = Camera.main.WorldToScreenPoint(targetObj.transform.position);
             float a = Mathf.Atan2(m_curFingerPos.y - oPoint.y, m_curFingerPos.x - oPoint.x);
             float oldA = Mathf.Atan2(m_startFingerPos.y - oPoint.y, m_startFingerPos.x - oPoint.x);
 

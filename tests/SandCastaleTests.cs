@@ -113,6 +113,18 @@ public class SandCastaleTests
     }
 
     [Fact]
+    public void BucketTurnsAboutItsPlaceOnScreen()
+    {
+        Build();
+        Transform pot = V.bottomPotHead.transform.parent;
+        V.BottomPotToRatatePos(V.bottomPotHead.transform);
+        Host.Run(1.1f);
+        // Down along the bucket's left side: counterclockwise about the bucket.
+        Turn(new Vector2(300, 700), new Vector2(300, 500));
+        Assert.True(pot.TransformDirection(Vector3.up).x < 0);
+    }
+
+    [Fact]
     public void ShovelCarriesOneScoopAtATime()
     {
         Build();
