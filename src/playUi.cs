@@ -304,7 +304,7 @@ public class playUi : MonoBehaviour
 	{
 		// singleResult is the current fill fraction. The bar only grows: at width 190 (0.5), a
 		// progress of 0.4 is ignored.
-		float singleResult = m_progressBar.sizeDelta.x * 0.00263f;		// 0.00263 = 1 / 380
+		float singleResult = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
 		if (progress > singleResult) {
 			if (progress > 1) progress = 1;
 			DOTween.To ((x) => m_progressBar.sizeDelta = new Vector2 (x, m_progressBar.sizeDelta.y)

@@ -56,6 +56,11 @@ public class PlayTests
         Scenes.Drag(v.babyTrans.position, At(v.part2Obj, "part2Collider")); Host.Run(2.5f);
         Assert.Equal(PlayState.part2End, c.m_curState);
         Assert.StartsWith("playball_", Anim(v));
+        // A repeated full progress after the bar has filled finishes the wipe no second time.
+        Vector3 at = v.babyTrans.position;
+        Messenger.Broadcast("EVENT_UIEVENT_SET_PROGRESS", 1f); Host.Run(3.5f);
+        Assert.StartsWith("playball_", Anim(v));
+        Assert.Equal(at, v.babyTrans.position);
         Scenes.Press(u.buttonFinish); Host.Run(5);
         Assert.False(u.buttonFinish.enabled);
 
