@@ -956,7 +956,7 @@ public class playView : MonoBehaviour
     /// <param name="go"></param>
     public void ChangeChair(GameObject go)
     {
-        FlyIcon(go, chair.transform.localPosition, (i) =>
+        FlyIcon(go, chair.transform.position, (i) =>
         {
             StartCoroutine(LoadTextureAndReplace("Play/chair/chair_" + i + ".png", chair));
             chair.transform.localScale = Vector3.one * 0.9f;
@@ -975,7 +975,7 @@ public class playView : MonoBehaviour
     /// <param name="go"></param>
     public void ChangeUmbrealla(GameObject go)
     {
-        FlyIcon(go, umbrella.transform.localPosition, (i) =>
+        FlyIcon(go, umbrella.transform.position, (i) =>
         {
             StartCoroutine(LoadTextureAndReplace("Play/umbrella/beach_umbrella_" + i + ".png", umbrella));
             umbrella.transform.localScale = Vector3.one * 0.6f;
@@ -992,7 +992,7 @@ public class playView : MonoBehaviour
     /// <param name="go"></param>
     public void ChangeBlanket(GameObject go)
     {
-        FlyIcon(go, blanket.transform.localPosition, (i) =>
+        FlyIcon(go, blanket.transform.position, (i) =>
         {
             StartCoroutine(LoadTextureAndReplace("Play/blanket/blanket_" + i + ".png", blanket));
             blanket.transform.localScale = Vector3.one * 0.8f;
