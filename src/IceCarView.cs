@@ -561,9 +561,9 @@ public class IceCarView : MonoBehaviour
     #region K相关
     public void OnClickK(GameObject ob)
     {
-        var sd = ob.GetComponent<SpriteDrag>();
-        if (sd == null) sd = ob.AddComponent<SpriteDrag>();
-        // Handlers are attached with +=. Each call adds another set to the same SpriteDrag.
+        // Handlers are attached once, with the SpriteDrag; later taps find it and add nothing.
+        if (ob.GetComponent<SpriteDrag>() != null) return;
+        var sd = ob.AddComponent<SpriteDrag>();
         sd.OnBeginDragAction += delegate(SpriteDrag obj)
         {
             m_beginDrag = true;
@@ -624,8 +624,9 @@ public class IceCarView : MonoBehaviour
     #region 做出相应反应
     public void OnClickFurit(GameObject ob)
     {
-        var sd = ob.GetComponent<SpriteDrag>();
-        if (sd == null) sd = ob.AddComponent<SpriteDrag>();
+        // Handlers are attached once, with the SpriteDrag; later taps find it and add nothing.
+        if (ob.GetComponent<SpriteDrag>() != null) return;
+        var sd = ob.AddComponent<SpriteDrag>();
         ListenEventByFurit(sd);
     }
     #endregion
@@ -633,9 +634,9 @@ public class IceCarView : MonoBehaviour
     #region 酱汁相关
     public void OnClickJam(GameObject ob)
     {
-        var sd = ob.GetComponent<SpriteDrag>();
-        if (sd == null) sd = ob.AddComponent<SpriteDrag>();
-        // Handlers are attached with +=. Each call adds another set to the same SpriteDrag.
+        // Handlers are attached once, with the SpriteDrag; later taps find it and add nothing.
+        if (ob.GetComponent<SpriteDrag>() != null) return;
+        var sd = ob.AddComponent<SpriteDrag>();
         sd.OnBeginDragAction += delegate(SpriteDrag obj)
         {
             m_beginDrag = true;
@@ -1308,7 +1309,7 @@ public class IceCarView : MonoBehaviour
                 break;
             default: break;
         }
-        SetDragAboutComEnable(obj, false);
+        SetDragAboutComEnableBY(obj, false);
         furitList.Remove(obj.GetComponent<SpriteRenderer>());
         Vector3 p = obj.transform.localPosition;
         // A zero-length tween is used only to run the placement in a tween callback. The item
@@ -1860,7 +1861,7 @@ public class IceCarView : MonoBehaviour
         if (loadSpriteList == null || loadSpriteList.Count <= 0) return;
         for (int i = 0; i < loadSpriteList.Count; i++)
         {
-            SetDragAboutComEnable(loadSpriteList[i].gameObject);
+            SetDragAboutComEnableBY(loadSpriteList[i].gameObject);
         }
     }
     private void TurnOffDragToListBY(List<SpriteRenderer> loadSpriteList, SpriteRenderer spr)
@@ -1870,7 +1871,7 @@ public class IceCarView : MonoBehaviour
         {
             if (loadSpriteList[i] != spr)
             {
-                SetDragAboutComEnable(loadSpriteList[i].gameObject, false);
+                SetDragAboutComEnableBY(loadSpriteList[i].gameObject, false);
             }
         }
     }

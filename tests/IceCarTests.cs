@@ -112,6 +112,23 @@ public class IceCarTests
         Assert.Equal(poured > 0, C.ui.buttonFinish.enabled);
     }
 
+    // Taps on a sauce bottle or sprinkle shaker before its drop still give one layer per drop.
+    [Theory]
+    [InlineData(1, "jam(Clone)")]
+    [InlineData(3, "k(Clone)")]
+    public void TappedToolPoursOnce(int steps, string layer)
+    {
+        Scenes.Reset();
+        Open(true);
+        Scenes.CloseTip();
+        Steps(steps);
+        GameObject tool = (steps == 1 ? V.jamList : V.kList)[0].gameObject;
+        for (int i = 0; i < 2; i++) { Scenes.Tap(tool); Host.Run(1.5f); }
+        Scenes.Drag(tool.transform.position, Range(1));
+        Host.Run(10);
+        Assert.Single(V.iceCreamFly1.GetComponentsInChildren<SpriteRenderer>(true), r => r.name == layer);
+    }
+
     // The tray never runs out: a dragged fruit leaves a copy; a missed drop takes the copy away again.
     [Fact]
     public void FruitTrayKeepsACopyOnlyWhenTheFruitIsPlaced()
