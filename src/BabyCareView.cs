@@ -45,6 +45,9 @@ public class BabyCareView : MonoBehaviour
 
 	GameObject m_selectObj;
 
+	//已监听拖拽的清洗工具
+	List<SpriteDrag> m_listenToolList = new List<SpriteDrag>();
+
 	//清洗baby列表
 	public List<Transform> m_toolTransList; 
 
@@ -406,8 +409,10 @@ public class BabyCareView : MonoBehaviour
 
 		BabyCareController.Instance.ui.OnBarSelect(targetTrans);
 
-		if(null != sd)
+		if(null != sd && !m_listenToolList.Contains(sd))
 		{
+			m_listenToolList.Add(sd);
+
 			sd.OnBeginDragAction += (obj) => {
 				// m_oldPos is captured only on the first drag after doneMoveProcess is cleared. It
 				// is the spot the pliers go back to between kelp pieces.
@@ -504,7 +509,7 @@ public class BabyCareView : MonoBehaviour
 
 				TrashTrans.DOLocalMove(new Vector3(-2.3f, -1.4f, 0), 0.5f);
 
-				if(null == sd.gameObject.GetComponent<PolygonCollider2D>())
+				if(null != sd.gameObject.GetComponent<PolygonCollider2D>())
 				{
 					sd.gameObject.GetComponent<PolygonCollider2D>().enabled = true;
 				}
@@ -591,7 +596,7 @@ public class BabyCareView : MonoBehaviour
 		BabyCareController.Instance.ui.OnBtnDone(targetTrans);
 		
 		targetTrans.DOLocalMove(new Vector3(disX, disY, disZ), 1.0f).OnComplete(delegate {
-			m_selectObj.gameObject.SetActive(false);
+			targetTrans.gameObject.SetActive(false);
 		});
 		
 		// Once the screen tool is done, the oil layers are restored to full alpha and then faded
@@ -923,7 +928,7 @@ public class BabyCareView : MonoBehaviour
 			{
 				if(chooseIndex == 1)
 				{
-					aport1.DOKill(false);
+					aport1.transform.DOKill(false);
 					// This is the same end position Aport1Move(true) uses, so a reopened swim game
 					// starts from a consistent layout.
 					aport1.transform.localPosition = new Vector3(-1.1f, 0.28f,0);
@@ -1467,6 +1472,12 @@ public class BabyCareView : MonoBehaviour
 
 		yield return new WaitForSeconds(2.88f);
 
+		// babycarClick is set back to true when the game is closed, so a closed game goes no further.
+		if(babycarClick)
+		{
+			yield break;
+		}
+
 		towel.SetActive(true);
 
 		AudioManager.Instance.PlaySoundEffect("VO/cur1_care/2Clean",1,0);
@@ -1540,6 +1551,11 @@ public class BabyCareView : MonoBehaviour
 
 		// Step 2 completes after a fixed 5.34 s wait, then the ClickStep2 target is shown.
 		yield return new WaitForSeconds(5.34f);
+
+		if(babycarClick)
+		{
+			yield break;
+		}
 
 		AudioManager.Instance.PlaySoundEffect("Voices/laughing_3",1,0);
 

@@ -14,6 +14,15 @@ public class BabyCareTests
         Scenes.Drag(Rest, Body - new Vector3(0.8f, 0), Body + new Vector3(0.8f, 0)); Host.Run(1.5f);
     }
 
+    // The diaper game played through.
+    static void Diaper(BabyCareController c)
+    {
+        Scenes.Press(c.ui.PantsObj); Host.Run(1);
+        Scenes.Tap(c.view.step1); Host.Run(6.5f);
+        Scenes.Drag(new Vector3(2, -2), new Vector3(-0.6f, -0.95f), new Vector3(0.8f, -0.95f)); Host.Run(6.5f);
+        Scenes.Tap(c.view.step2); Scenes.Tap(c.view.step3); Host.Run(2);
+    }
+
     // The swim game up to the pump on the ring's valve.
     static void PumpOn(BabyCareController c)
     {
@@ -33,10 +42,7 @@ public class BabyCareTests
         Assert.True(Done(u.TowelObj) && Done(u.SpongeObj));
         Assert.False(u.PliersObj.activeSelf);
 
-        Scenes.Press(u.PantsObj); Host.Run(1);
-        Scenes.Tap(v.step1); Host.Run(6.5f);
-        Scenes.Drag(new Vector3(2, -2), new Vector3(-0.6f, -0.95f), new Vector3(0.8f, -0.95f)); Host.Run(6.5f);
-        Scenes.Tap(v.step2); Scenes.Tap(v.step3); Host.Run(2);
+        Diaper(c);
         Assert.True(Done(u.PantsObj));
         Assert.True(u.PliersObj.activeSelf && u.ScreenObj.activeSelf && u.PumpObj.activeSelf && !u.TowelObj.activeSelf);
 
@@ -52,6 +58,30 @@ public class BabyCareTests
         Assert.True(Done(u.PumpObj));
 
         Scenes.FinishToMap(u.buttonFinish, 2, 1, 3);
+    }
+
+    [Fact]
+    public void ToolPickedJustAfterAToolFinishesStaysIn()
+    {
+        Scenes.Reset();
+        BabyCareController c = Scenes.OpenBabyCare(1);
+        Scenes.Press(c.ui.TowelObj); Host.Run(1);
+        Scenes.Drag(Rest, Body - new Vector3(0.8f, 0), Body + new Vector3(0.8f, 0));
+        Scenes.Press(c.ui.SpongeObj); Host.Run(1.5f);
+        Assert.True(Done(c.ui.TowelObj) && !c.view.towerTool.gameObject.activeSelf && c.view.spongeTool.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ScreenToolPickedAgainKeepsOneCollider()
+    {
+        Scenes.Reset();
+        BabyCareController c = Scenes.OpenBabyCare(2);
+        Clean(c.ui.TowelObj); Clean(c.ui.SpongeObj); Diaper(c);
+        Scenes.Press(c.ui.ScreenObj); Host.Run(1);
+        Scenes.Press(c.ui.PliersObj); Host.Run(1);
+        Scenes.Press(c.ui.ScreenObj); Host.Run(1);
+        Scenes.Drag(Rest, Body); Host.Run(1);
+        Assert.Single(c.view.screenTool.gameObject.GetComponents<PolygonCollider2D>());
     }
 
     [Fact]
@@ -84,6 +114,16 @@ public class BabyCareTests
         Assert.NotEqual("BabyCare/tools/buoy_2.png", c.view.buoy.sprite.texture.name);
         Scenes.Drag(h, h + Up, h, h + Up, h); Host.Run(0.5f);
         Assert.Equal("BabyCare/tools/buoy_2.png", c.view.buoy.sprite.texture.name);
+    }
+
+    [Fact]
+    public void SwimGameClosedWhileTheRingMovesStaysClosed()
+    {
+        Scenes.Reset();
+        BabyCareView v = Scenes.OpenBabyCare(3).view;
+        Scenes.Press(BabyCareController.Instance.ui.PumpObj); Host.Run(1);
+        Scenes.Tap(v.smallGameTrans.Find("CloseBtn").gameObject); Scenes.Tap(v.aport1.gameObject); Host.Run(2.5f);
+        Assert.True(v.aport1.transform.localPosition == new Vector3(-1.1f, 0.28f) && !v.gameHandTrans.gameObject.activeSelf);
     }
 
     [Fact]
