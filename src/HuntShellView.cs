@@ -149,10 +149,11 @@ public class HuntShellView : MonoBehaviour
         {
         };
 
-        // Hides the hint hand as soon as the child starts dragging the rake.
+        // Hides the hint hand as soon as the child starts dragging the rake. Coroutines stop only
+        // while the hint shows, so sand loads from an earlier wipe still finish.
         sd.OnPrevBeginDragAction += (obj) =>
         {
-            StopAllCoroutines();
+            if (handObj.gameObject.activeSelf) StopAllCoroutines();
             handObj.DOKill();
             handObj.gameObject.SetActive(false);
         };
@@ -681,10 +682,10 @@ public class HuntShellView : MonoBehaviour
             else
             {
                 picIndex = 4;
-                if (pic1 != null && pic1.sprite != null)
-                    DestroyImmediate(pic1.sprite, false);
                 if (pic1 != null && pic1.sprite != null && pic1.sprite.texture != null)
                     DestroyImmediate(pic1.sprite.texture, false);
+                if (pic1 != null && pic1.sprite != null)
+                    DestroyImmediate(pic1.sprite, false);
                 pic1.sprite = null;
             }
         });
