@@ -241,7 +241,7 @@ public class BabyCareUi : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
         buttonFinish.enabled = false;
         AudioManager.Instance.PlaySoundEffect("UI/button_pop up close");
-        buttonFinish.transform.DOLocalMoveX(60, 0.5f).SetEase(Ease.InOutCubic).OnComplete(delegate
+        (buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f).SetEase(Ease.InOutCubic).OnComplete(delegate
         {
             // Prefs are written and the Map scene is loaded only after the button has slid away.
             // rateUs counts every finish.
@@ -274,9 +274,9 @@ public class BabyCareUi : MonoBehaviour
 
     public void SetProgress(float progress)
     {
-        // Multiplying by 0.00263 (about 1/380) turns the bar's current width into a fill fraction,
-        // for example 190 gives about 0.50. A lower progress is ignored, so the bar only grows.
-        float thresholdProgress = m_progressBar.sizeDelta.x * 0.00263f;
+        // Dividing by BAR_FULL_LENGTH turns the bar's current width into a fill fraction,
+        // for example 190 gives 0.5. A lower progress is ignored, so the bar only grows.
+        float thresholdProgress = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
         if (progress > thresholdProgress)
         {
             if (progress > 1) progress = 1;

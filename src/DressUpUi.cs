@@ -194,7 +194,7 @@ public class DressUpUi : MonoBehaviour
     {
         SetArrowMoveX(doneArrow, false);
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        buttonFinish.transform.DOLocalMoveX(60, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
+        (buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
         {
             // The save coroutine is started on this object. The rateUs count grows by one on each
             // finish.

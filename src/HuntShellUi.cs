@@ -209,7 +209,7 @@ public class HuntShellUi : MonoBehaviour
 		AudioManager.Instance.PlaySoundEffect("UI/button_common");
 
 		
-		buttonFinish.transform.DOLocalMoveX(60, 0.5f, false).SetEase (Ease.InBack).OnComplete (() => {
+		(buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f, false).SetEase (Ease.InBack).OnComplete (() => {
 			// State 2 is checked before state 1. State 1 increments to 2, so the reverse order
 			// would load the Map in the same click.
 			if (m_curState == 2)
@@ -257,9 +257,9 @@ public class HuntShellUi : MonoBehaviour
 
     public void SetProgress(float progress)
     {         
-        // Since 1/380 ≈ 0.00263, this is roughly the fraction already filled. At width 190 it is
-        // about 0.5, so a progress of 0.4 is ignored and the bar never shrinks.
-        float minValue = m_progressBar.sizeDelta.x * 0.00263f;
+        // This is the fraction already filled. At width 190 it is
+        // 0.5, so a progress of 0.4 is ignored and the bar never shrinks.
+        float minValue = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
 
 		if (progress > minValue )
 		{

@@ -109,7 +109,7 @@ public class IceCarUi : MonoBehaviour
 		AudioManager.Instance.PlaySoundEffect("UI/button_common");
 		// State is read only when the slide-out ends, so the action matches the step current at
 		// that moment.
-		TweenSettingsExtensions.SetEase(buttonFinish.transform.DOLocalMoveX(60f, 0.5f), Ease.InBack).OnComplete(delegate
+		TweenSettingsExtensions.SetEase((buttonFinish.transform as RectTransform).DOAnchorPosX(60f, 0.5f), Ease.InBack).OnComplete(delegate
 		{
 			if (IceCarController.Instance.m_curState == IceCarState.step1IceCream)
 			{
@@ -172,9 +172,9 @@ public class IceCarUi : MonoBehaviour
 
 	public void SetProgress(float progress)
 	{
-		// 0.00263 is about 1/380, so this turns the current width into a fraction. For example,
-		// width 190 gives about 0.5. Only larger values move the bar.
-		float num = m_progressBar.sizeDelta.x * 0.00263f;
+		// Dividing by the full length turns the current width into a fraction. For example,
+		// width 190 gives 0.5. Only larger values move the bar.
+		float num = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
 		if (progress > num)
 		{
 			if (progress > 1f)

@@ -241,7 +241,7 @@ public class playUi : MonoBehaviour
 	{
 		SetArrowMoveX (doneArrow ,false);
 		AudioManager.Instance.PlaySoundEffect ("UI/button_common");
-		buttonFinish.transform.DOLocalMoveX (60, 0.5f)
+		(buttonFinish.transform as RectTransform).DOAnchorPosX (60, 0.5f)
 							  .SetEase (Ease.InBack)
 							  .OnComplete (()=>{
 							  		// State is read when the tween completes, not when the click
