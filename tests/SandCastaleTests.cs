@@ -88,13 +88,19 @@ public class SandCastaleTests
         Assert.Equal(SandCastaleState.pileBottomSand, C.m_curState);
     }
 
+    // The bottom bucket brought to its turning spot; returns the bucket.
+    static Transform BucketAtTurn()
+    {
+        Build();
+        V.BottomPotToRatatePos(V.bottomPotHead.transform);
+        Host.Run(1.1f);
+        return V.bottomPotHead.transform.parent;
+    }
+
     [Fact]
     public void BucketTurnsOnlyForwardAndFlipsAt180()
     {
-        Build();
-        Transform pot = V.bottomPotHead.transform.parent;
-        V.BottomPotToRatatePos(V.bottomPotHead.transform);
-        Host.Run(1.1f);
+        Transform pot = BucketAtTurn();
         Touch(Low, TouchPhase.Began, 5);
         Assert.True(V.handTrans.gameObject.activeSelf);
         Touch(Mid, TouchPhase.Moved);
@@ -115,10 +121,7 @@ public class SandCastaleTests
     [Fact]
     public void BucketTurnsAboutItsPlaceOnScreen()
     {
-        Build();
-        Transform pot = V.bottomPotHead.transform.parent;
-        V.BottomPotToRatatePos(V.bottomPotHead.transform);
-        Host.Run(1.1f);
+        Transform pot = BucketAtTurn();
         // Down along the bucket's left side: counterclockwise about the bucket.
         Turn(new Vector2(300, 700), new Vector2(300, 500));
         Assert.True(pot.TransformDirection(Vector3.up).x < 0);
