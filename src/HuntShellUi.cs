@@ -257,8 +257,8 @@ public class HuntShellUi : MonoBehaviour
 
     public void SetProgress(float progress)
     {         
-        // This is the fraction already filled. At width 190 it is
-        // 0.5, so a progress of 0.4 is ignored and the bar never shrinks.
+        // This is the fraction already filled. At width 190 it is 0.5, so a progress of 0.4 is
+        // ignored and the bar never shrinks.
         float minValue = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
 
 		if (progress > minValue )
