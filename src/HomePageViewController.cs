@@ -109,8 +109,8 @@ public class HomePageViewController : MonoBehaviour
 
             // After wrapping, y and z are forced to 0, so only BgToV3.x is used.
             float x = obj.transform.localPosition.x;
-            float y = 0.0f; float y2 = 0.0f;
-            obj.transform.localPosition = new Vector3(x, y, y2);
+            float y = 0.0f; float z = 0.0f;
+            obj.transform.localPosition = new Vector3(x, y, z);
 
         }
     }
