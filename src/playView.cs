@@ -105,16 +105,16 @@ public class playView : MonoBehaviour
 		switch(GameManager.Instance.curBabyId)
 		{
 			case 1:
-				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("blackboy_selectpage")) as GameObject;
+				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("blackboy_selectpage"));
 				break;
 			case 2:
-				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("blackgirl_selectpage")) as GameObject;
+				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("blackgirl_selectpage"));
 				break;
 			case 3:
-				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("whiteboy_selectpage")) as GameObject;
+				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("whiteboy_selectpage"));
 				break;
 			case 4:
-				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("whitegirl_selectpage")) as GameObject;
+				m_obj = GameObject.Instantiate(Resources.Load<GameObject>("whitegirl_selectpage"));
 				break;
 		}
 	
@@ -833,7 +833,7 @@ public class playView : MonoBehaviour
                         if(null == ball.transform.Find("dirtyObj"))
                         {
                             var dirty = ball.transform.Find("dirty").gameObject;
-                            var dirtyTemp = Instantiate(dirty) as GameObject;
+                            var dirtyTemp = Instantiate(dirty);
                             dirtyTemp.name = "dirtyObj";
                             dirtyTemp.transform.parent = dirty.transform.parent;
                             dirtyTemp.transform.localPosition = Vector3.zero;
