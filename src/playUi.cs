@@ -302,10 +302,10 @@ public class playUi : MonoBehaviour
 	/// </summary>
 	public void SetProgress (float progress)
 	{
-		// singleResult is the current fill fraction. The bar only grows: at width 190 (0.5), a
+		// filledFraction is the current fill fraction. The bar only grows: at width 190 (0.5), a
 		// progress of 0.4 is ignored.
-		float singleResult = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
-		if (progress > singleResult) {
+		float filledFraction = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
+		if (progress > filledFraction) {
 			if (progress > 1) progress = 1;
 			DOTween.To ((x) => m_progressBar.sizeDelta = new Vector2 (x, m_progressBar.sizeDelta.y)
 						, m_progressBar.sizeDelta.x
