@@ -40,7 +40,7 @@ public class IceCarUi : MonoBehaviour
 		m_progress = AnchorTop.Find("Progress");
 		// The progress block is optional. Without it m_progressBar stays null, and SetProgress or
 		// ShowProgress would fail.
-		if ((bool)m_progress)
+		if (m_progress)
 		{
 			m_progressBar = m_progress.Find("Bar").GetComponent<RectTransform>();
 		}
