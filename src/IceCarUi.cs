@@ -138,10 +138,10 @@ public class IceCarUi : MonoBehaviour
 			}
 			if (IceCarController.Instance.m_curState == IceCarState.stepEnd)
 			{
-				int @int = PlayerPrefs.GetInt("rateUs", 0);
+				int rateUsCount = PlayerPrefs.GetInt("rateUs", 0);
 				// Counts finished plays under "rateUs" and records level 4 as complete before
 				// returning to the map.
-				PlayerPrefs.SetInt("rateUs", @int + 1);
+				PlayerPrefs.SetInt("rateUs", rateUsCount + 1);
 				PlayerPrefs.SetInt("lvCompelete", 4);
 				Loading.Create("Map");
 			}
@@ -174,8 +174,8 @@ public class IceCarUi : MonoBehaviour
 	{
 		// Dividing by the full length turns the current width into a fraction. For example,
 		// width 190 gives 0.5. Only larger values move the bar.
-		float num = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
-		if (progress > num)
+		float curProgress = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
+		if (progress > curProgress)
 		{
 			if (progress > 1f)
 			{
