@@ -184,7 +184,7 @@ public class IceCarUi : MonoBehaviour
 			DOTween.To(delegate(float x)
 			{
 				m_progressBar.sizeDelta = new Vector2(x, m_progressBar.sizeDelta.y);
-			}, m_progressBar.sizeDelta.x, progress * 380f, 0.15f).OnComplete(delegate
+			}, m_progressBar.sizeDelta.x, progress * BAR_FULL_LENGTH, 0.15f).OnComplete(delegate
 			{
 				// 379 rather than 380 leaves room for float error at full length.
 				if (m_progressBar.sizeDelta.x >= 379f)
