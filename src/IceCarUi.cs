@@ -40,7 +40,7 @@ public class IceCarUi : MonoBehaviour
 		m_progress = AnchorTop.Find("Progress");
 		// The progress block is optional. Without it m_progressBar stays null, and SetProgress or
 		// ShowProgress would fail.
-		if ((bool)m_progress)
+		if (m_progress)
 		{
 			m_progressBar = m_progress.Find("Bar").GetComponent<RectTransform>();
 		}
@@ -138,10 +138,10 @@ public class IceCarUi : MonoBehaviour
 			}
 			if (IceCarController.Instance.m_curState == IceCarState.stepEnd)
 			{
-				int @int = PlayerPrefs.GetInt("rateUs", 0);
+				int rateUsCount = PlayerPrefs.GetInt("rateUs", 0);
 				// Counts finished plays under "rateUs" and records level 4 as complete before
 				// returning to the map.
-				PlayerPrefs.SetInt("rateUs", @int + 1);
+				PlayerPrefs.SetInt("rateUs", rateUsCount + 1);
 				PlayerPrefs.SetInt("lvCompelete", 4);
 				Loading.Create("Map");
 			}
@@ -174,8 +174,8 @@ public class IceCarUi : MonoBehaviour
 	{
 		// Dividing by the full length turns the current width into a fraction. For example,
 		// width 190 gives 0.5. Only larger values move the bar.
-		float num = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
-		if (progress > num)
+		float curProgress = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
+		if (progress > curProgress)
 		{
 			if (progress > 1f)
 			{
@@ -184,7 +184,7 @@ public class IceCarUi : MonoBehaviour
 			DOTween.To(delegate(float x)
 			{
 				m_progressBar.sizeDelta = new Vector2(x, m_progressBar.sizeDelta.y);
-			}, m_progressBar.sizeDelta.x, progress * 380f, 0.15f).OnComplete(delegate
+			}, m_progressBar.sizeDelta.x, progress * BAR_FULL_LENGTH, 0.15f).OnComplete(delegate
 			{
 				// 379 rather than 380 leaves room for float error at full length.
 				if (m_progressBar.sizeDelta.x >= 379f)
