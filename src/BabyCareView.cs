@@ -184,20 +184,20 @@ public class BabyCareView : MonoBehaviour
 		switch (GameManager.Instance.curBabyId)
 		{
 		case 1:
-			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_blackboy")) as GameObject;
-			m_obj = Instantiate(Resources.Load<GameObject>("blackboy_stand")) as GameObject;
+			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_blackboy"));
+			m_obj = Instantiate(Resources.Load<GameObject>("blackboy_stand"));
 			break;
 		case 2:
-			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_blackgirl")) as GameObject;
-			m_obj = Instantiate(Resources.Load<GameObject>("blackgirl_stand")) as GameObject;
+			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_blackgirl"));
+			m_obj = Instantiate(Resources.Load<GameObject>("blackgirl_stand"));
 			break;
 		case 3:
-			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_whiteboy")) as GameObject;
-			m_obj = Instantiate(Resources.Load<GameObject>("whiteboy_stand")) as GameObject;
+			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_whiteboy"));
+			m_obj = Instantiate(Resources.Load<GameObject>("whiteboy_stand"));
 			break;
 		case 4:
-			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_whitegirl")) as GameObject;
-			m_obj = Instantiate(Resources.Load<GameObject>("whitegirl_stand")) as GameObject;
+			m_careObj = Instantiate(Resources.Load<GameObject>("bcg002_whitegirl"));
+			m_obj = Instantiate(Resources.Load<GameObject>("whitegirl_stand"));
 			break;
 		default:
 			break;
@@ -1397,7 +1397,7 @@ public class BabyCareView : MonoBehaviour
 		// set, and the towel is configured only when a new clone is made.
 		if(null == smallGameTrans.Find("shitClone"))
 		{
-			GameObject cs = (GameObject)Instantiate(shit);
+			GameObject cs = Instantiate(shit);
 			m_cloneShit = cs;
 			cs.name = "shitClone";
 			cs.transform.parent = shit.transform.parent;
