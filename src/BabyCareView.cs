@@ -1434,9 +1434,9 @@ public class BabyCareView : MonoBehaviour
 			
 			
 			//设置声音
-			wt.startDragSound = Resources.Load<AudioClip>("Tools/comm_pick") as AudioClip;
-			wt.dragingToolSound = Resources.Load<AudioClip>("Tools/swab") as AudioClip;
-			wt.endDragSound = Resources.Load<AudioClip>("Tools/comm_place") as AudioClip;
+			wt.startDragSound = Resources.Load<AudioClip>("Tools/comm_pick");
+			wt.dragingToolSound = Resources.Load<AudioClip>("Tools/swab");
+			wt.endDragSound = Resources.Load<AudioClip>("Tools/comm_place");
 			
 			// The handler is attached to a WipeTool that DealTowelCompelete or ExitByNoCompelete
 			// later destroys. Each rebuild adds it to a fresh component.
