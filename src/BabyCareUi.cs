@@ -206,13 +206,12 @@ public class BabyCareUi : MonoBehaviour
 
     public bool BtnDoneIs(Transform bar)
     {
-        bool flag = false;
         int barIndex = FindBtnIndex(bar);
         if (barIndex >= 0 && barIndex < barAboutBg.Count)
         {
             return barAboutBg[barIndex].transform.parent.Find("done").gameObject.activeSelf;
         }
-        return flag;
+        return false;
     }
 
     public void ShowFinishBtn()
