@@ -716,13 +716,13 @@ public class SandCastaleView : MonoBehaviour
                 return;
             }
 
-            float aaa = a - oldA;
+            float angleDelta = a - oldA;
             float oldAngle = m_curPotAngleTotal;
             // a and oldA are radians from Atan2, and the step is their difference times 180 (not
             // 180/π), so 0.1 rad of finger travel becomes 18 degrees. m_startFingerPos stays at
             // the touch-down point while the finger is held, so the same difference is added again
             // on every frame until release.
-            float setAngle = aaa * 180;
+            float setAngle = angleDelta * 180;
             m_curPotAngleTotal += setAngle;
             // Clamp the running total at 180. With 170 already turned and an 18-degree step, the
             // total becomes 180 and only the remaining 10 degrees are applied. The clamp is what
