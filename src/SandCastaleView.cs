@@ -1041,7 +1041,7 @@ public class SandCastaleView : MonoBehaviour
                 if (sr)
                 {
                     // Pivot is at the center, with 100 pixels per world unit.
-                    sr.sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)((Texture)texture).width, (float)((Texture)texture).height), Vector2.one * 0.5f, 100f, (uint)0, SpriteMeshType.Tight);
+                    sr.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.one * 0.5f, 100f, 0, SpriteMeshType.Tight);
                 }
                 texture.name = url;
                 if (callBack != null)
