@@ -583,11 +583,10 @@ public class SandCastaleView : MonoBehaviour
 
         shovel.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.5f).OnComplete(() =>
         {
-            var targetColliderTrans = colliderTrans;
             // Reparent the grain to the pour range so it falls on its own while the shovel swings
             // back. This also takes it out of the shovel's child list, which the empty checks
             // below rely on.
-            findTrans.parent = targetColliderTrans;
+            findTrans.parent = colliderTrans;
 
             shovel.GetComponent<SpriteRenderer>().sortingOrder = 1;
             findTrans.GetComponent<SpriteRenderer>().sortingOrder = 2;
@@ -600,7 +599,7 @@ public class SandCastaleView : MonoBehaviour
                 moveOffsetY = 1.8f;
 
             AudioManager.Instance.PlaySoundEffect("Tools/sand");
-            var script = findTrans.gameObject.AddComponent<sandNCCollider>();
+            findTrans.gameObject.AddComponent<sandNCCollider>();
             findTrans.DOLocalMoveY(findPosY - moveOffsetY, 0.5f).OnComplete(() =>
             {
                 m_bigSandList.Remove(findTrans);
