@@ -250,7 +250,7 @@ public class SandCastaleUi : MonoBehaviour
 
 		// A bar is selectable only when the background at its matching index is fully opaque, so
 		// barAboutBg must stay in the same order as barAboutIndex.
-		return (barAboutBg[index].gameObject.GetComponent<Image>()).color.a == 1;
+		return barAboutBg[index].gameObject.GetComponent<Image>().color.a == 1;
 	}
 
 	private void ChangeBtnEnable(GameObject obj, bool enable = true)
@@ -269,7 +269,7 @@ public class SandCastaleUi : MonoBehaviour
 		{
 			// Images at zero alpha are skipped so hidden parts stay hidden; the rest are reset to
 			// white, opaque when enabled and at 0.6 alpha when disabled.
-			if ((imgs[i]).color.a == 0)
+			if (imgs[i].color.a == 0)
 			{
 				continue;
 			}
@@ -290,7 +290,7 @@ public class SandCastaleUi : MonoBehaviour
 			obj.SetActive(true);
 			// Kills any running tween first so loops do not stack on the same transform.
 			obj.transform.DOKill();
-			float minX = (obj.transform.localPosition).x;
+			float minX = obj.transform.localPosition.x;
 			obj.transform.DOLocalMoveX(minX + 15, 0.5f).SetLoops(-1, LoopType.Yoyo);
 		}
 		else
