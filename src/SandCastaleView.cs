@@ -583,11 +583,10 @@ public class SandCastaleView : MonoBehaviour
 
         shovel.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.5f).OnComplete(() =>
         {
-            var targetColliderTrans = colliderTrans;
             // Reparent the grain to the pour range so it falls on its own while the shovel swings
             // back. This also takes it out of the shovel's child list, which the empty checks
             // below rely on.
-            findTrans.parent = targetColliderTrans;
+            findTrans.parent = colliderTrans;
 
             shovel.GetComponent<SpriteRenderer>().sortingOrder = 1;
             findTrans.GetComponent<SpriteRenderer>().sortingOrder = 2;
@@ -600,7 +599,7 @@ public class SandCastaleView : MonoBehaviour
                 moveOffsetY = 1.8f;
 
             AudioManager.Instance.PlaySoundEffect("Tools/sand");
-            var script = findTrans.gameObject.AddComponent<sandNCCollider>();
+            findTrans.gameObject.AddComponent<sandNCCollider>();
             findTrans.DOLocalMoveY(findPosY - moveOffsetY, 0.5f).OnComplete(() =>
             {
                 m_bigSandList.Remove(findTrans);
@@ -716,13 +715,13 @@ public class SandCastaleView : MonoBehaviour
                 return;
             }
 
-            float aaa = a - oldA;
+            float angleDelta = a - oldA;
             float oldAngle = m_curPotAngleTotal;
             // a and oldA are radians from Atan2, and the step is their difference times 180 (not
             // 180/π), so 0.1 rad of finger travel becomes 18 degrees. m_startFingerPos stays at
             // the touch-down point while the finger is held, so the same difference is added again
             // on every frame until release.
-            float setAngle = aaa * 180;
+            float setAngle = angleDelta * 180;
             m_curPotAngleTotal += setAngle;
             // Clamp the running total at 180. With 170 already turned and an 18-degree step, the
             // total becomes 180 and only the remaining 10 degrees are applied. The clamp is what
@@ -1041,7 +1040,7 @@ public class SandCastaleView : MonoBehaviour
                 if (sr)
                 {
                     // Pivot is at the center, with 100 pixels per world unit.
-                    sr.sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)((Texture)texture).width, (float)((Texture)texture).height), Vector2.one * 0.5f, 100f, (uint)0, SpriteMeshType.Tight);
+                    sr.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.one * 0.5f, 100f, 0, SpriteMeshType.Tight);
                 }
                 texture.name = url;
                 if (callBack != null)
