@@ -616,8 +616,8 @@ public class HuntShellView : MonoBehaviour
         if (m_clickCountByShell < 5)//大于5根快乐
         {
             // Range(1, 100) gives 1–99, so 49 of 99 rolls are happy.
-            int temp = UnityEngine.Random.Range(1, 100);
-            if (temp % 2 == 0)
+            int roll = UnityEngine.Random.Range(1, 100);
+            if (roll % 2 == 0)
             {
                 m_obj.transform.GetComponent<Animator>().Play("care_happy");
 
