@@ -446,9 +446,9 @@ public class HuntShellView : MonoBehaviour
     public void ChangeShell(GameObject go)
     {
         List<GameObject> shellsList = HuntShellController.Instance.ui.shellIconsList;
-        foreach (var temp in shellsList)
+        foreach (var icon in shellsList)
         {
-            temp.transform.Find("bg").gameObject.SetActive(true);
+            icon.transform.Find("bg").gameObject.SetActive(true);
         }
         go.transform.Find("bg").gameObject.SetActive(false);
 
@@ -663,9 +663,9 @@ public class HuntShellView : MonoBehaviour
     public void ChoosePic(GameObject go)
     {
         List<GameObject> picsList = HuntShellController.Instance.ui.picIconsList;
-        foreach (var temp in picsList)
+        foreach (var icon in picsList)
         {
-            temp.transform.Find("bg").gameObject.SetActive(true);
+            icon.transform.Find("bg").gameObject.SetActive(true);
         }
         go.transform.Find("bg").gameObject.SetActive(false);
         FlyIcon(go, Vector3.zero, delegate (string i)
