@@ -220,11 +220,11 @@ public class DressUpView : MonoBehaviour {
             m_isToyFly = false;
             // Gives 1 to 10, so each of the first four reactions has an even chance of being happy
             // or unhappy.
-            int x = UnityEngine.Random.Range(1, 11);
+            int roll = UnityEngine.Random.Range(1, 11);
             m_happyClickCount++;
             // From the fifth completed flight on, the baby always reacts happily.
             if(m_happyClickCount < 5) {
-                if(x % 2 == 0) {
+                if(roll % 2 == 0) {
                     m_obj.transform.GetComponentInChildren<Animator>().Play("dress_up_happy");
                     if(m_playSountCount == 4) {
                         DressUpController.Instance.PlayAudio("Voices/laughing_"+UnityEngine.Random.Range(1,4),true);
