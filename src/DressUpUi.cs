@@ -217,8 +217,8 @@ public class DressUpUi : MonoBehaviour
         {
             obj.SetActive(true);
             obj.transform.DOKill();
-            float f = obj.transform.localPosition.x;
-            obj.transform.DOLocalMoveX(f + 15, 0.5f).SetLoops(-1, LoopType.Yoyo);
+            float startX = obj.transform.localPosition.x;
+            obj.transform.DOLocalMoveX(startX + 15, 0.5f).SetLoops(-1, LoopType.Yoyo);
         }
         else
         {
