@@ -54,9 +54,7 @@ public class DressUpView : MonoBehaviour {
         if (obj.transform.localPosition.x <= BgFromV3.x) {
             obj.transform.localPosition = BgToV3;
             float x = obj.transform.localPosition.x;
-            float y = 0f;
-            float z = 0f;
-            obj.transform.localPosition = new Vector3(x, y, z);
+            obj.transform.localPosition = new Vector3(x, 0f, 0f);
         }
     }
 
