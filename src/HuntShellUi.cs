@@ -293,7 +293,7 @@ public class HuntShellUi : MonoBehaviour
 			m_progress.gameObject.SetActive(true);
 			// The width is reset to 0 before sliding in. doneMoveProcess becomes true only when
 			// the slide finishes.
-			Vector3 pos = m_progressBar.sizeDelta;
+			Vector2 pos = m_progressBar.sizeDelta;
 			pos.x = 0;
 			m_progressBar.sizeDelta = pos;
 			m_progress.DOLocalMove(m_topshowPos.localPosition, 0.5f, false).OnComplete(() => {
