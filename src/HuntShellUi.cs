@@ -293,9 +293,9 @@ public class HuntShellUi : MonoBehaviour
 			m_progress.gameObject.SetActive(true);
 			// The width is reset to 0 before sliding in. doneMoveProcess becomes true only when
 			// the slide finishes.
-			Vector2 pos = m_progressBar.sizeDelta;
-			pos.x = 0;
-			m_progressBar.sizeDelta = pos;
+			Vector2 size = m_progressBar.sizeDelta;
+			size.x = 0;
+			m_progressBar.sizeDelta = size;
 			m_progress.DOLocalMove(m_topshowPos.localPosition, 0.5f, false).OnComplete(() => {
 				doneMoveProcess = true;
 			});
