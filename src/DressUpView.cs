@@ -54,9 +54,7 @@ public class DressUpView : MonoBehaviour {
         if (obj.transform.localPosition.x <= BgFromV3.x) {
             obj.transform.localPosition = BgToV3;
             float x = obj.transform.localPosition.x;
-            float y = 0f;
-            float z = 0f;
-            obj.transform.localPosition = new Vector3(x, y, z);
+            obj.transform.localPosition = new Vector3(x, 0f, 0f);
         }
     }
 
@@ -220,11 +218,11 @@ public class DressUpView : MonoBehaviour {
             m_isToyFly = false;
             // Gives 1 to 10, so each of the first four reactions has an even chance of being happy
             // or unhappy.
-            int x = UnityEngine.Random.Range(1, 11);
+            int roll = UnityEngine.Random.Range(1, 11);
             m_happyClickCount++;
             // From the fifth completed flight on, the baby always reacts happily.
             if(m_happyClickCount < 5) {
-                if(x % 2 == 0) {
+                if(roll % 2 == 0) {
                     m_obj.transform.GetComponentInChildren<Animator>().Play("dress_up_happy");
                     if(m_playSountCount == 4) {
                         DressUpController.Instance.PlayAudio("Voices/laughing_"+UnityEngine.Random.Range(1,4),true);

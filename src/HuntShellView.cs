@@ -446,9 +446,9 @@ public class HuntShellView : MonoBehaviour
     public void ChangeShell(GameObject go)
     {
         List<GameObject> shellsList = HuntShellController.Instance.ui.shellIconsList;
-        foreach (var temp in shellsList)
+        foreach (var icon in shellsList)
         {
-            temp.transform.Find("bg").gameObject.SetActive(true);
+            icon.transform.Find("bg").gameObject.SetActive(true);
         }
         go.transform.Find("bg").gameObject.SetActive(false);
 
@@ -616,8 +616,8 @@ public class HuntShellView : MonoBehaviour
         if (m_clickCountByShell < 5)//大于5根快乐
         {
             // Range(1, 100) gives 1–99, so 49 of 99 rolls are happy.
-            int temp = UnityEngine.Random.Range(1, 100);
-            if (temp % 2 == 0)
+            int roll = UnityEngine.Random.Range(1, 100);
+            if (roll % 2 == 0)
             {
                 m_obj.transform.GetComponent<Animator>().Play("care_happy");
 
@@ -663,9 +663,9 @@ public class HuntShellView : MonoBehaviour
     public void ChoosePic(GameObject go)
     {
         List<GameObject> picsList = HuntShellController.Instance.ui.picIconsList;
-        foreach (var temp in picsList)
+        foreach (var icon in picsList)
         {
-            temp.transform.Find("bg").gameObject.SetActive(true);
+            icon.transform.Find("bg").gameObject.SetActive(true);
         }
         go.transform.Find("bg").gameObject.SetActive(false);
         FlyIcon(go, Vector3.zero, delegate (string i)
