@@ -54,7 +54,9 @@ public class DressUpView : MonoBehaviour {
         if (obj.transform.localPosition.x <= BgFromV3.x) {
             obj.transform.localPosition = BgToV3;
             float x = obj.transform.localPosition.x;
-            obj.transform.localPosition = new Vector3(x, 0f, 0f);
+            float y = 0f;
+            float z = 0f;
+            obj.transform.localPosition = new Vector3(x, y, z);
         }
     }
 
