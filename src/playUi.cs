@@ -302,10 +302,10 @@ public class playUi : MonoBehaviour
 	/// </summary>
 	public void SetProgress (float progress)
 	{
-		// filledFraction is the current fill fraction. The bar only grows: at width 190 (0.5), a
+		// curProgress is the current fill fraction. The bar only grows: at width 190 (0.5), a
 		// progress of 0.4 is ignored.
-		float filledFraction = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
-		if (progress > filledFraction) {
+		float curProgress = m_progressBar.sizeDelta.x / BAR_FULL_LENGTH;
+		if (progress > curProgress) {
 			if (progress > 1) progress = 1;
 			DOTween.To ((x) => m_progressBar.sizeDelta = new Vector2 (x, m_progressBar.sizeDelta.y)
 						, m_progressBar.sizeDelta.x
