@@ -183,11 +183,11 @@ public class HuntShellView : MonoBehaviour
     }
 
     /// <summary>
-    /// flag picks the row (0–2) and index picks the shell in that row. index also picks the sand
+    /// row (0–2) picks the shell row and index the shell in that row. index also picks the sand
     /// image, so index 0 loads "sand1.png". m_isPlay makes the "Found one!" voice play only for the
     /// first shell found.
     /// </summary>
-    public void SetShellShow(int flag, int index)
+    public void SetShellShow(int row, int index)
     {
         if (m_isPlay)
         {
@@ -196,7 +196,7 @@ public class HuntShellView : MonoBehaviour
         }
 
         string sandIndex = (index + 1).ToString();
-        if (flag == 0)
+        if (row == 0)
         {
             m_shell1List[index].gameObject.SetActive(true);
 
@@ -205,7 +205,7 @@ public class HuntShellView : MonoBehaviour
                 sandChange1.gameObject.SetActive(true);
             }));
         }
-        if (flag == 1)
+        if (row == 1)
         {
             if (index == 1) AudioManager.Instance.PlaySoundEffect("VO/cur5_hunt/3 - There's more!", 1, 0.0f);
             m_shell2List[index].gameObject.SetActive(true);
@@ -214,7 +214,7 @@ public class HuntShellView : MonoBehaviour
                 sandChange2.gameObject.SetActive(true);
             }));
         }
-        if (flag == 2)
+        if (row == 2)
         {
             m_shell3List[index].gameObject.SetActive(true);
             StartCoroutine(LoadTextureAndReplace("HuntShell/Sand/sand" + sandIndex + ".png", sandChange3.GetComponent<SpriteRenderer>(), delegate (Texture2D t)
